@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Perfomance : MonoBehaviour {
+	void Awake () {
+	}
+	void Update () {
+
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public class SocialPlatformFactory
+{
+public static SocialPlatformInterface getAvailableSocialPlatform()
+	{
+		return null;
+	}
+}

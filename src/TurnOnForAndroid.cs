@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TurnOnForAndroid : MonoBehaviour {
+		
+		// Use this for initialization
+		void Awake () {
+				gameObject.SetActiveRecursively(true);
+		}
+}
