@@ -17,6 +17,7 @@ public class ObjectBehaviour : MonoBehaviour
         attackingProtagonist,
         projectile,
 		berserker,
+		projectileToProtagonist,
     }
 	
 	public bool isHopingAlways = false;

@@ -5,6 +5,7 @@ public class SocialPlatformFactory
 {
 public static SocialPlatformInterface getAvailableSocialPlatform()
 	{
-		return null;
+		GameObject gpManager = GameObject.Find("GreePlatformManager");
+		return gpManager != null ? gpManager.GetComponent<GreePlatform>() : null;
 	}
 }

@@ -64,6 +64,18 @@ public class TextLocalizationManager : MonoBehaviour {
 		return quitAsk[(int)LocalizationManager.Instance.LanguageToUse];
 	} 
 
+	public string GreeUseAsk() {
+		return greeUseAsk[(int)LocalizationManager.Instance.LanguageToUse];
+	}
+
+	public string GreeUseText() {
+		return greeUseText[(int)LocalizationManager.Instance.LanguageToUse];
+	}
+
+	public string GreeDontUseText() {
+		return greeDontUseText[(int)LocalizationManager.Instance.LanguageToUse];
+	}
+
 	/// <summary>
 	/// The localized text must contain a {0} placeholder, which receives the amount as a string.
 	/// </summary>

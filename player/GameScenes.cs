@@ -1,0 +1,6 @@
+public static class GameScenes
+{
+	public static void Register()
+	{
+	}
+}

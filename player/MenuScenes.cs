@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+public static class MenuScenes
+{
+	public static void Register()
+	{
+	}
+}

@@ -1,0 +1,5 @@
+public enum DieReasonType {
+	DieMonster,
+	DieBarrier,
+	DieDive
+}

@@ -1,0 +1,8 @@
+public enum EnemyType {
+	Goblin,
+	Skeleton,
+	Slime,
+	Spider,
+	Flame,
+	Ice
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Holds nothing yet; CharacterBehaviour imports it.
+/// </summary>
+namespace ObjectNamespace {
+}

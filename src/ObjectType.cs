@@ -1,0 +1,10 @@
+public enum ObjectType {
+	enemy,
+	boss,
+	barrier,
+	decoration,
+	companion,
+	gold,
+	portal,
+	grave
+}

@@ -1,0 +1,16 @@
+public enum QuestType {
+	jump,
+	doubleJump,
+	combo,
+	totalKills,
+	boss,
+	ruby,
+	goblin,
+	skeleton,
+	slime,
+	spider,
+	flame,
+	ice,
+	berserker,
+	portal
+}

@@ -1,0 +1,8 @@
+public enum RungameLeaderboard {
+	EXP,
+	Distance,
+	TotalDistance,
+	Kills,
+	TotalKills,
+	Combo
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// One value per EffectSoundManager slot, in slot order.
+/// </summary>
+public enum SoundEffectType {
+	Monster,
+	Barrier,
+	Gold,
+	Boss,
+	Colleague
+}
