@@ -143,6 +143,7 @@ public class GameManager : MonoBehaviour {
 	public void GameStart(bool isRestart) {
 		Time.timeScale = 1;
 		SetVariablesForRestart();
+		FlurryLogManager.Instance.LogGameStart();
 		LoadLevelAndStage();
 	}
 
