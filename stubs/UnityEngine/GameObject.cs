@@ -139,8 +139,8 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
-			foreach (GameObject g in Engine.Objects)
-				if (g.name == name && g.activeInHierarchy)
+			foreach (GameObject g in Engine.all)
+				if (g.name == name && g.live && g.activeInHierarchy)
 					return g;
 			return null;
 		}

@@ -50,8 +50,8 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (GameObject go in Engine.Objects)
-				if (go.activeInHierarchy)
+			foreach (GameObject go in Engine.all)
+				if (go.live && go.activeInHierarchy)
 					foreach (Component c in go.comps)
 						if (type.IsInstanceOfType(c))
 							return c;

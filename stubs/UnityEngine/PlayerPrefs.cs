@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -11,6 +12,7 @@ namespace UnityEngine
 	{
 		static Dictionary<string, object> store;
 		static string loadedFrom;
+		static JsonSerializerOptions plain = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 		static Dictionary<string, object> Store
 		{
@@ -36,11 +38,11 @@ namespace UnityEngine
 				StringBuilder sb = new StringBuilder("{");
 				foreach (KeyValuePair<string, object> p in Store)
 				{
-					string v = p.Value is string ? JsonSerializer.Serialize((string)p.Value) : p.Value is int ? p.Value.ToString()
+					string v = p.Value is string ? JsonSerializer.Serialize((string)p.Value, plain) : p.Value is int ? p.Value.ToString()
 						: ((float)p.Value).ToString("R", CultureInfo.InvariantCulture);
 					if (p.Value is float && v.IndexOfAny(new[] { '.', 'E', 'N', 'I' }) < 0)
 						v += ".0";
-					sb.Append(sb.Length > 1 ? "," : "").Append(JsonSerializer.Serialize(p.Key)).Append(':').Append(v);
+					sb.Append(sb.Length > 1 ? "," : "").Append(JsonSerializer.Serialize(p.Key, plain)).Append(':').Append(v);
 				}
 				return sb.Append('}').ToString();
 			}
