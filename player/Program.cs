@@ -64,6 +64,10 @@ public static class Program
 				Engine.Output("[show] scene " + Application.loadedLevelName);
 				foreach (tk2dTextMesh t in Visible())
 					Engine.Output("[text] " + t.name + ": " + t.text);
+				foreach (tk2dSprite p in OnScreen<tk2dSprite>().Where(p => p.color.a > 0 && p.collection))
+					Engine.Output("[sprite] " + p.name + ": " + p.collection.spriteDefinitions[p.spriteId].name);
+				foreach (AudioSource a in Engine.Objects.Select(g => g.GetComponent<AudioSource>()).Where(a => a && a.isPlaying))
+					Engine.Output("[audio] " + a.name + " playing");
 				break;
 			default:
 				Engine.Output("[input] unknown line: " + line);
@@ -103,10 +107,15 @@ public static class Program
 	// texts on screen: active, rendered, not transparent, and in a camera's view
 	static List<tk2dTextMesh> Visible()
 	{
+		return OnScreen<tk2dTextMesh>().Where(t => t.text.Length > 0 && t.color.a > 0).ToList();
+	}
+
+	static List<T> OnScreen<T>() where T : Behaviour
+	{
 		GameObject[] objects = Engine.Objects.Where(g => g.activeInHierarchy).ToArray();
 		Camera[] cams = objects.Select(g => g.GetComponent<Camera>()).Where(c => c && c.enabled).ToArray();
-		return objects.Select(g => g.GetComponent<tk2dTextMesh>())
-			.Where(t => t && t.enabled && t.text.Length > 0 && t.color.a > 0 && (!t.renderer || t.renderer.enabled)
+		return objects.Select(g => g.GetComponent<T>())
+			.Where(t => t && t.enabled && (!t.renderer || t.renderer.enabled)
 				&& (cams.Length == 0 || cams.Any(c => Sees(c, t.gameObject)))).ToList();
 	}
 
