@@ -110,6 +110,9 @@ public static class MenuScenes {
 				.Select(b => new GreeLeaderboardItem { leaderbard = b, id = "leaderboard_" + b.ToString().ToLowerInvariant() }).ToArray();
 			g.achievementIDs = characters.Select(c => c.ToString()).Concat(missionKeys)
 				.Select(id => new GreeAchievementItem { localID = id, greeID = "gree_" + id }).ToArray();
+			// the achievements the platform holds for the game
+			foreach (GreeAchievementItem a in g.achievementIDs)
+				Gree.Achievement.Configure(a.greeID, a.localID);
 		});
 		Add<SocialPlatformManager>(Obj("SocialPlatformManager", root));
 		GameObject purchase = Obj("PurchaseManager", root);

@@ -257,7 +257,7 @@ public class ObjectBehaviour : MonoBehaviour
 					}
 					else
 					{
-						ProcessCollision(CollisionType.walkingProtagonist, null);
+						ProcessCollision(CollisionType.projectileToProtagonist, null);
 					}
 					// Set after ProcessCollision, so a subclass handler still sees isCollided
 					// false.

@@ -68,6 +68,8 @@ public class PurchaseManagerSK : MonoBehaviour, IPurchaseManager
 		else
 		{
 			isBuying = false;
+			if (purchaseFailed != null)
+				purchaseFailed();
 		}
 	}
 	

@@ -72,9 +72,11 @@ namespace Gree
 		AchievementDescription description;
 		double reported;
 
+		// host hook: the start program lists the game's achievements on the platform (again: kept once)
 		public static void Configure(string id, string title)
 		{
-			all.Add(new Achievement { achievementId = id, description = new AchievementDescription(title) });
+			if (!all.Exists(a => a.id == id))
+				all.Add(new Achievement { achievementId = id, description = new AchievementDescription(title) });
 		}
 
 		public string id { get { return achievementId; } }

@@ -51,8 +51,7 @@ namespace Holoville.HOTween
 		// returns false once complete
 		internal bool Step(float dt)
 		{
-			UnityEngine.Object unityTarget = target as UnityEngine.Object;
-			if (unityTarget != null && !unityTarget)
+			if (target is UnityEngine.Object && !(UnityEngine.Object)target)
 				return false;
 			elapsed += dt;
 			if (elapsed < parms.delay)

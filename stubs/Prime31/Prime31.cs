@@ -27,8 +27,8 @@ public class EtceteraAndroidManager
 
 public class EtceteraAndroid
 {
-	// buttons of the alert on screen, null when none shows
-	static string[] pendingButtons;
+	// the alerts on screen, the newest (on top) last: each its line and buttons
+	static readonly List<KeyValuePair<string, string[]>> alerts = new List<KeyValuePair<string, string[]>>();
 
 	public static void showAlert(string title, string message, string positiveButton)
 	{
@@ -42,8 +42,8 @@ public class EtceteraAndroid
 
 	static void Show(string title, string message, params string[] buttons)
 	{
-		pendingButtons = buttons;
-		Engine.Output("[alert] " + title + ": " + message + " [" + string.Join("] [", buttons) + "]");
+		alerts.Add(new KeyValuePair<string, string[]>("[alert] " + title + ": " + message + " [" + string.Join("] [", buttons) + "]", buttons));
+		Engine.Output(alerts[alerts.Count - 1].Key);
 	}
 
 	public static void showToast(string text, bool useShortDuration)
@@ -61,17 +61,18 @@ public class EtceteraAndroid
 		Engine.Output("[progress] closed");
 	}
 
-	// Host hook: the player presses a button of the alert on screen ("cancel"/"back" dismisses it).
+	// Host hook: the player presses a button of the alert on top ("cancel"/"back" dismisses it).
 	public static void answer(string button)
 	{
-		string[] buttons = pendingButtons;
 		bool cancel = button.Equals("cancel", StringComparison.OrdinalIgnoreCase) || button.Equals("back", StringComparison.OrdinalIgnoreCase);
-		if (buttons == null || (!cancel && !buttons.Contains(button)))
+		if (alerts.Count == 0 || (!cancel && !alerts[alerts.Count - 1].Value.Contains(button)))
 		{
 			Engine.Output("[alert] no button \"" + button + "\" on screen");
 			return;
 		}
-		pendingButtons = null;
+		alerts.RemoveAt(alerts.Count - 1);
+		if (alerts.Count > 0)
+			Engine.Output(alerts[alerts.Count - 1].Key);
 		if (cancel)
 			EtceteraAndroidManager.RaiseCancelled();
 		else

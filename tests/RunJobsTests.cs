@@ -1,0 +1,207 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 4 to 10 (and the run's analytics events of 22): a run started from the main menu and played through input.
+/// </summary>
+public class RunJobsTests {
+
+	static GameManager Game { get { return GameManager.Instance; } }
+
+	// the menu, then a tap on the centre card (the Fighter, owned from the start) starts a run
+	static void StartRun(bool keepSaves = false) {
+		Play.Start("Main", keepSaves);
+		EtceteraAndroid.answer("Don't use");
+		Engine.Run(1);
+		Touch(480);
+		Engine.Run(1);
+	}
+
+	static void Touch(float x) {
+		Engine.Touch(new Vector2(x, 300));
+		Engine.Run(0.05f);
+	}
+
+	// the tutorial ends after a double jump and an attack
+	static void Tutorial() {
+		Touch(200);
+		Engine.Run(0.15f);
+		Touch(200);
+		Engine.Run(0.5f);
+		Touch(700);
+		Engine.Run(3);
+	}
+
+	static float Top(float x) {
+		return Game.tileManager.tileList.Where(t => Mathf.Abs(t.transform.position.x - x) <= 40).Select(t => t.transform.position.y + t.transform.localScale.y / 2).DefaultIfEmpty(-1000).Max();
+	}
+
+	// plays as one who sees the screen: jumps before a gap or a wall, jumps again when falling over a gap, attacks a
+	// monster or barrier that comes near
+	static void Player(float seconds) {
+		for (float t = 0; t < seconds && !Game.isGameOver; t += 2 / 60f) {
+			CharacterBehaviour lead = Game.characterManager.FirstCharacterBehaviour;
+			float x = lead.transform.position.x, feet = lead.transform.position.y - lead.transform.localScale.y / 2;
+			IEnumerable<float> ahead = Enumerable.Range(3, 9).Select(i => Top(x + i * 10));
+			bool danger = ahead.Any(h => h < feet - 20 || h > feet + 5);
+			bool monster = Game.objectManager.objectFactory.objectList.Any(o => !o.isInPool && !o.isDying && o.transform.position.x > x - 20
+				&& o.transform.position.x < x + 150 && (o.objectType == ObjectType.enemy || o.objectType == ObjectType.boss || o.objectType == ObjectType.barrier));
+			if (lead.ySpeed == 0 && danger || lead.ySpeed < -300 && Top(x) < feet - 20 && !lead.isLastJumpDoubleJump) {
+				Engine.Touch(new Vector2(200, 300));
+			} else if (monster) {
+				Engine.Touch(new Vector2(700, 300));
+			}
+			Engine.Run(2 / 60f);
+		}
+	}
+
+	static void Press(string name) {
+		Assert.True(Engine.Press(name), name);
+		Engine.Run(0.5f);
+	}
+
+	static string SpriteName(tk2dSprite s) {
+		return s.collection.spriteDefinitions[s.spriteId].name;
+	}
+
+	static string[] Party() {
+		return Game.characterManager.characterList.Select(c => c.characterType.ToString()).ToArray();
+	}
+
+	[Fact]
+	public void TapOnAnOwnedCardLoadsTheGameWithARandomStageAndTheParty() {
+		StartRun();
+		string stage = StageLoadManager.Instance.blackList.Keys.Last();
+
+		Assert.Equal("Game", Application.loadedLevelName);
+		Assert.True(Play.Saw("[scene] " + stage + " loaded"));
+		Assert.Equal(GameObject.Find("StageInfo").GetComponent<StageInfo>().stageName, GameObject.Find("Information Text").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal(new[] { "Fighter" }, Party());
+		Assert.True(Play.Saw("[flurry] Game Play {"));
+	}
+
+	[Fact]
+	public void PlayingScrollsTheTilesJumpsAndKillsForGoldExpAndCombo() {
+		StartRun();
+		Tutorial();
+		CharacterBehaviour fighter = Game.characterManager.FirstCharacterBehaviour;
+		Touch(200);
+		float rising = fighter.ySpeed;
+		for (int i = 0; i < 600 && Game.golds == 0; i++) {
+			Player(0.1f);
+		}
+
+		Assert.True(rising > 0);
+		Assert.False(Game.tileManager.isTutorial);
+		Assert.True(Game.tileManager.tileResetter.passedTiles > 0);
+		Assert.True(Game.meters > 50 && Game.experience > 0);
+		Assert.True(Game.kills > 0 && Game.maxCombos > 0 && Game.golds > 0);
+		Engine.Step();
+		string shown = GameObject.Find("Golds").GetComponent<tk2dTextMesh>().text;
+		Assert.InRange(int.Parse(shown.Substring("Gold ".Length)), 1, Game.golds);
+	}
+
+	[Fact]
+	public void AFullRageGaugeOffersBerserkAndTheButtonTurnsThePartyBerserk() {
+		StartRun();
+		Tutorial();
+		Player(4);
+		Game.BerserkerCollected = 100;
+		Player(1.5f);
+		Press("Berserk Button");
+		CharacterBehaviour fighter = Game.characterManager.FirstCharacterBehaviour;
+		bool berserk = fighter.IsBerserker && Game.tileManager.isBerserkerMode;
+		Player(5);
+
+		Assert.True(berserk);
+		Assert.False(fighter.IsBerserker);
+		Assert.Equal(1, AchievementManager.Instance.goalCount.berserker);
+		Assert.Equal(0f, Game.BerserkerCollected);
+	}
+
+	[Fact]
+	public void TheStageEndShowsThePortalAndLoadsTheNextStageWithTheParty() {
+		StartRun();
+		Tutorial();
+		string first = StageLoadManager.Instance.blackList.Keys.Last();
+		Game.SetMovementByMeters(1000);
+		Engine.Run(0.1f);
+		bool portal = Game.objectManager.isLastPortalShown;
+		Engine.Run(2);
+
+		Assert.True(portal);
+		Assert.Equal(2, Game.stage);
+		Assert.Equal(1, AchievementManager.Instance.goalCount.portal);
+		Assert.NotEqual(first, StageLoadManager.Instance.blackList.Keys.Last());
+		Assert.Equal(new[] { "Fighter" }, Party());
+	}
+
+	[Fact]
+	public void ReachingTheMissionGoalPaysTheTierRewardAndTheNextRunTakesTheNextMission() {
+		StartRun();
+		Tutorial();
+		Assert.Equal("Jump 10 times", AchievementManager.Instance.CurrentQuest.questName);
+		for (int i = 0; i < 600 && !AchievementManager.Instance.IsCurrentQuestComplete(); i++) {
+			Player(0.1f);
+		}
+		int gold = Game.golds;
+		Engine.Run(2.3f);
+		string bonus = GameObject.Find("Information Text").GetComponent<tk2dTextMesh>().text;
+		for (int i = 0; i < 120 && !Game.isGameOver; i++) {
+			Engine.Run(0.5f);
+		}
+		Engine.Run(0.5f);
+
+		Assert.True(gold >= 100);
+		Assert.Equal("Bonus 100", bonus);
+		Assert.Equal(1, PlayerPrefs.GetInt("Quest_Jump1"));
+		Assert.Equal("Double jump 3 times", AchievementManager.Instance.CurrentQuest.questName);
+	}
+
+	[Fact]
+	public void PauseStopsTimeAndTheShopHiresAMercenaryAndTeleports() {
+		Play.Start("Main");
+		PlayerPrefs.SetInt("golds", 1000);
+		PlayerPrefs.SetInt("Character_Purchased: Archer", 1);
+		PlayerPrefs.SetInt("Character_Purchased: Hunter", 1);
+		StartRun(true);
+		Tutorial();
+		Press("Pause Button");
+		int meters = Game.meters;
+		Engine.Run(1.5f);
+		bool paused = Time.timeScale == 0 && Game.meters == meters;
+		int party = Game.characterManager.characterList.Count;
+		Press("Tier1 Button");
+		int hired = Game.characterManager.characterList.Count;
+		Press("Teleport Button");
+		Engine.Run(2);
+
+		Assert.True(paused);
+		Assert.Equal(party + 1, hired);
+		Assert.Equal(1000 - 50 - 200, StatManager.Instance.golds);
+		Assert.Equal(2, Game.stage);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void LosingTheRunShowsTheDieReasonSavesTheStatsAndOpensTheStatScreen() {
+		StartRun();
+		Tutorial();
+		for (int i = 0; i < 120 && !Game.isGameOver; i++) {
+			Engine.Run(0.5f);
+		}
+		int meters = StatManager.Instance.bestDistance;
+		Engine.Run(0.1f);
+		string reason = SpriteName(GameObject.Find("Die Reason").GetComponent<ShowDieReason>().image[0]);
+		Engine.Run(4);
+
+		Assert.Equal("KilledBy" + Game.dieType.ToString().Substring(3), reason);
+		Assert.True(meters > 0);
+		Assert.Equal(meters.ToString(), StatManager.Instance.listDistance[0]);
+		Assert.Equal("stat", Application.loadedLevelName);
+		Assert.True(Play.Saw("[flurry] Game Play {") && Play.Saw("distance=" + meters));
+	}
+}
