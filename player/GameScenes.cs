@@ -12,6 +12,7 @@ public static class GameScenes {
 	static Transform tile, colleague, boss, barrier, deco, portal, gold, grave, effect;
 	static Dictionary<EnemyType, Transform> monsters;
 	static SpriteAnimationClip motion;
+	static AudioClip step;
 
 	// attack per hero: speed 0 is a blow dealt beside the hero, else a shot; dash speeds the run; perk names a CharacterPerk flag
 	static readonly (CharacterType type, float speed, float life, float dash, float cool, int bonus, string perk)[] heroes = {
@@ -42,6 +43,7 @@ public static class GameScenes {
 
 	static void Prefabs() {
 		motion = new SpriteAnimationClip { name = "motion", length = 9 };
+		step = new AudioClip { name = "step" };
 		GameObject fx = Obj("Effect");
 		Add<ParticleEmitter>(fx, e => e.maxEnergy = 0.5f);
 		Add<ParticleAnimator>(fx, a => a.autodestruct = true);
@@ -103,6 +105,7 @@ public static class GameScenes {
 		Add<CharacterBehaviour>(c, b => {
 			b.characterType = type;
 			b.jumpSound = voice;
+			b.takeOffSound = b.landSound = step;
 			b.applyGravity = true;
 			b.rubyBonus = bonus;
 			b.attackBehaviour = attack;
@@ -171,7 +174,7 @@ public static class GameScenes {
 
 	static void Game() {
 		Add<EnsureEssentialIncluded>(Obj("Essential"), e => e.EssentiallyAddedPrefab = MenuScenes.Essentials);
-		Add<Camera>(Obj("Main Camera", null, 0, 150), c => c.orthographicSize = 320).gameObject.tag = "MainCamera";
+		Add<Camera>(Obj("Main Camera", null, 0, 150), c => c.orthographicSize = 320);
 		GameObject gui = Obj("GUI Camera");
 		Add<Camera>(gui, c => c.orthographicSize = 320);
 		Add<AudioSource>(Obj("BGM"));
@@ -208,12 +211,12 @@ public static class GameScenes {
 			return s;
 		};
 		tk2dSprite left = stick("Left Joystick", -400), right = stick("Right Joystick", 400);
-		GameObject managers = Obj("CharacterManager"), pause = Obj("PauseManager"), guiManager = Obj("GUIManager");
+		GameObject party = Obj("CharacterManager"), pause = Obj("PauseManager"), guiManager = Obj("GUIManager");
 
 		// the berserk offer slides up from below; its button tells the character manager
 		GameObject berserk = Obj("Berserk Menu", gui, 300, -450);
 		MoveUpAndDown berserkSlide = Add<MoveUpAndDown>(berserk, m => { m.upY = -250; m.downY = -450; m.isDown = true; });
-		BerserkerMenu offer = Add<BerserkerMenu>(berserk, b => b.bersekerButton = Button<tk2dButton>("Berserk Button", berserk, 0, 0, managers, "BecomeBerserker").gameObject);
+		BerserkerMenu offer = Add<BerserkerMenu>(berserk, b => b.bersekerButton = Button<tk2dButton>("Berserk Button", berserk, 0, 0, party, "BecomeBerserker").gameObject);
 
 		// the pause layer: its buttons react only while paused; the mercenary shop slides within it
 		GameObject layer = Obj("Pause Layer", gui);
@@ -265,7 +268,7 @@ public static class GameScenes {
 			s.soundTime = Enumerable.Repeat(0f, slots).ToList();
 			s.soundDuration = Enumerable.Repeat(0.2f, slots).ToList();
 		});
-		CharacterManager characters = Add<CharacterManager>(managers, m => { m.berserkerMenu = berserkSlide; m.interval = 40; });
+		CharacterManager characters = Add<CharacterManager>(party, m => { m.berserkerMenu = berserkSlide; m.interval = 40; });
 		offer.characterManager = resetter.characterManager = characters;
 		Add<PauseManager>(pause, p => p.mercUpAndDown = shopSlide);
 		Add<AudioSource>(pause);

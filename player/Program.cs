@@ -15,6 +15,8 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Engine.ResourcesFolder = Path.Combine(Root(), "src", "Resources");
+		// a fresh player with the engine's fixed random seed, so an input file replays the same run
+		Engine.Reset();
 		MenuScenes.Register();
 		GameScenes.Register();
 		Application.LoadLevel(0);

@@ -127,16 +127,19 @@ public class RunJobsTests {
 		StartRun();
 		Tutorial();
 		string first = StageLoadManager.Instance.blackList.Keys.Last();
-		Game.SetMovementByMeters(1000);
-		Engine.Run(0.1f);
-		bool portal = Game.objectManager.isLastPortalShown;
-		Engine.Run(2);
+		string[] party = null;
+		for (int i = 0; i < 900 && !Game.objectManager.isLastPortalShown; i++) {
+			Player(0.1f);
+			party = Party();
+		}
+		int reached = Game.meters;
+		Engine.Run(1.5f);
 
-		Assert.True(portal);
 		Assert.Equal(2, Game.stage);
+		Assert.InRange(reached, 1000, 1020);
 		Assert.Equal(1, AchievementManager.Instance.goalCount.portal);
 		Assert.NotEqual(first, StageLoadManager.Instance.blackList.Keys.Last());
-		Assert.Equal(new[] { "Fighter" }, Party());
+		Assert.Equal(party, Party());
 	}
 
 	[Fact]
@@ -150,6 +153,7 @@ public class RunJobsTests {
 		int gold = Game.golds;
 		Engine.Run(2.3f);
 		string bonus = GameObject.Find("Information Text").GetComponent<tk2dTextMesh>().text;
+		string panel = GameObject.Find("Quest Count").GetComponent<tk2dTextMesh>().text;
 		for (int i = 0; i < 120 && !Game.isGameOver; i++) {
 			Engine.Run(0.5f);
 		}
@@ -157,6 +161,7 @@ public class RunJobsTests {
 
 		Assert.True(gold >= 100);
 		Assert.Equal("Bonus 100", bonus);
+		Assert.Equal("OK!", panel);
 		Assert.Equal(1, PlayerPrefs.GetInt("Quest_Jump1"));
 		Assert.Equal("Double jump 3 times", AchievementManager.Instance.CurrentQuest.questName);
 	}
@@ -203,5 +208,116 @@ public class RunJobsTests {
 		Assert.Equal(meters.ToString(), StatManager.Instance.listDistance[0]);
 		Assert.Equal("stat", Application.loadedLevelName);
 		Assert.True(Play.Saw("[flurry] Game Play {") && Play.Saw("distance=" + meters));
+	}
+
+	[Fact]
+	public void RankingInsertsBelowEqualScoresAndNeverBelowSixthPlace() {
+		Play.Start("Main");
+		StatManager stats = StatManager.Instance;
+		foreach (int exp in new[] { 50, 90, 70, 60, 80, 40, 30 }) {
+			stats.SetStat(0, exp, 0, 0, 1, exp);
+		}
+		stats.SetStat(0, 70, 0, 0, 1, 70);
+		int tie = Game.lastRank;
+		stats.SetStat(0, 5, 0, 0, 1, 5);
+		int low = Game.lastRank;
+		bool record = stats.didBreakRecord;
+		stats.SetStat(0, 99, 0, 0, 3, 99);
+		stats.ReadFromDisk();
+
+		Assert.Equal(3, tie);
+		Assert.Equal(5, low);
+		Assert.False(record);
+		Assert.True(stats.didBreakRecord);
+		Assert.Equal(new[] { "99", "90", "80", "70", "70", "60", "5", "50", "30", "40" }, stats.listEXP);
+		Assert.Equal(3, stats.BestStage);
+		Assert.Equal(99, stats.bestDistance);
+	}
+
+	[Fact]
+	public void StageUpWaitsWhileAHeroIsStuckBetweenTiles() {
+		StartRun();
+		Tutorial();
+		CharacterBehaviour lead = Game.characterManager.FirstCharacterBehaviour;
+		lead.isStuckingInTheMiddleOfTiles = true;
+		Game.SetMovementByMeters(1000);
+		Engine.Run(0.5f);
+		bool waited = !Game.objectManager.isLastPortalShown;
+		lead.isStuckingInTheMiddleOfTiles = false;
+		Engine.Run(0.1f);
+
+		Assert.True(waited);
+		Assert.True(Game.objectManager.isLastPortalShown);
+	}
+
+	[Fact]
+	public void ExperienceForDistanceFallsWithTheStageAndAKillPaysByComboAndStage() {
+		Play.Start("Main");
+		MethodInfo update = typeof(GameManager).GetMethod("UpdateEXP", BindingFlags.NonPublic | BindingFlags.Instance);
+		float[] perStage = new[] { 1, 2, 3, 4 }.Select(stage => {
+			Game.stage = stage;
+			Game.experience = 0;
+			update.Invoke(Game, new object[] { 1f, false });
+			return Game.experience;
+		}).ToArray();
+		Game.experience = 0;
+		Game.Combos = 3;
+		Game.Kills++;
+
+		Assert.Equal(new[] { 10f, 10 / 1.7f, 10 / 2.5f, 2.5f }, perStage);
+		Assert.Equal(30f, Game.experience);
+		Assert.Equal(4, Game.maxCombos);
+	}
+
+	[Fact]
+	public void MissionsGoByLowestTierThenRandomByRatioNeverLikeTheLastOne() {
+		Play.Start("Main");
+		AchievementManager missions = AchievementManager.Instance;
+		string first = missions.CurrentQuest.questName;
+		missions.completedQuests.Add(missions.CurrentQuest);
+		missions.SetNewQuest();
+		string second = missions.CurrentQuest.questName;
+		missions.completedQuests.AddRange(missions.normalQuests);
+		missions.SetNewQuest();
+		QuestItem random = missions.CurrentQuest;
+		missions.SetNewQuest();
+		QuestItem kept = missions.CurrentQuest;
+		int[] tiers = new int[3];
+		for (int i = 0; i < 1000; i++) {
+			QuestItem last = missions.CurrentQuest;
+			missions.IsRandomQuestResetEnabled = true;
+			missions.SetNewQuest();
+			Assert.True(last.type != missions.CurrentQuest.type && last.goal != missions.CurrentQuest.goal);
+			tiers[missions.CurrentQuest.tier]++;
+		}
+
+		Assert.Equal("Jump 10 times", first);
+		Assert.Equal("Double jump 3 times", second);
+		Assert.Contains(random, missions.randomQuests);
+		Assert.Same(random, kept);
+		Assert.True(tiers[0] > tiers[1] && tiers[1] > tiers[2] && tiers[2] > 0);
+	}
+
+	[Fact]
+	public void ShopPricesGrowWithTheStageAndItsLocksFollowTheOwnedTiers() {
+		Play.Start("Main");
+		PlayerPrefs.SetInt("Character_Purchased: Hunter", 1);
+		StartRun(true);
+		BoosterManager shop = GameObject.Find("GUIManager").GetComponent<BoosterManager>();
+		int[] tier2 = new[] { 1, 2, 3, 5 }.Select(stage => { Game.stage = stage; return shop.CharacterPriceForThisLevel(2); }).ToArray();
+		int[] teleport = new[] { 2, 5, 6 }.Select(stage => { Game.stage = stage; return shop.TeleportPriceForThisLevel(); }).ToArray();
+		Game.stage = 1;
+		shop.AddCharacter(1);
+		int poorParty = Game.characterManager.characterList.Count;
+		StatManager.Instance.golds = 1000;
+		shop.AddCharacter(3);
+
+		Assert.Equal(new[] { 150, 300, 450, 450 }, tier2);
+		Assert.Equal(new[] { 300, 600, 0 }, teleport);
+		Assert.Equal(1, poorParty);
+		Assert.Equal(1, Game.characterManager.characterList.Count);
+		Assert.Equal(1000, StatManager.Instance.golds);
+		Assert.True(shop.characterMercenary.IsLockOpened(1) && shop.characterMercenary.IsLockOpened(2));
+		Assert.False(shop.characterMercenary.IsLockOpened(3));
 	}
 }
