@@ -7,35 +7,6 @@ using Xunit;
 /// </summary>
 public class MenuJobsTests {
 
-	// the main menu after its first-start GREE question is answered
-	static Slider Menu(bool keepSaves = false) {
-		Play.Start("Main", keepSaves);
-		EtceteraAndroid.answer("Don't use");
-		Engine.Run(1);
-		return (Slider)Object.FindObjectOfType(typeof(Slider));
-	}
-
-	static void Press(string name) {
-		Assert.True(Engine.Press(name), name);
-		Engine.Run(0.5f);
-	}
-
-	static void Tap() {
-		Engine.Touch(new Vector2(480, 320));
-		Engine.Run(0.5f);
-	}
-
-	// slow swipes, one card each, until the named card is selected
-	static Card SlideTo(Slider slider, string card) {
-		int target = slider.cardList.FindIndex(c => c.name == card);
-		while (slider.Indexer != target) {
-			bool left = slider.Indexer < target;
-			Engine.Swipe(new Vector2(left ? 700 : 450, 320), new Vector2(left ? 450 : 700, 320), 1);
-			Engine.Run(2);
-		}
-		return slider.cardList[target];
-	}
-
 	static string SpriteName(string objectName) {
 		tk2dSprite s = GameObject.Find(objectName).GetComponent<tk2dSprite>();
 		return s.collection.spriteDefinitions[s.spriteId].name;
@@ -74,7 +45,7 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void SwipeSelectsTheNextCardWithItsCaptionsAndIcon() {
-		Slider slider = Menu();
+		Slider slider = Play.Menu();
 		Engine.Swipe(new Vector2(700, 320), new Vector2(450, 320), 1);
 		Engine.Run(2);
 
@@ -90,10 +61,10 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void TapOnAnAffordableCardBuysTheCharacter() {
-		Slider slider = Menu();
+		Slider slider = Play.Menu();
 		StatManager.Instance.PurchaseGold(150);
-		Card archer = SlideTo(slider, "1_Archer");
-		Tap();
+		Card archer = Play.SlideTo(slider, "1_Archer");
+		Play.Tap();
 
 		Assert.True(archer.IsAvail);
 		Assert.Equal(50, StatManager.Instance.golds);
@@ -105,10 +76,10 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void PurchaseWithoutEnoughGoldChangesNothing() {
-		Slider slider = Menu();
+		Slider slider = Play.Menu();
 		StatManager.Instance.PurchaseGold(250);
-		Card thief = SlideTo(slider, "2_Thief");
-		Tap();
+		Card thief = Play.SlideTo(slider, "2_Thief");
+		Play.Tap();
 
 		Assert.False(thief.IsAvail);
 		Assert.Equal(250, StatManager.Instance.golds);
@@ -119,7 +90,7 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void CarouselStartsOnTheLastChosenCharacter() {
-		Menu();
+		Play.Menu();
 		GameManager.Instance.firstCharacterType = CharacterType.Wizard;
 		Application.LoadLevel("Main");
 		Engine.Run(1);
@@ -131,9 +102,9 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void StatButtonShowsTheSavedFiguresAndRanking() {
-		Menu();
+		Play.Menu();
 		StatManager.Instance.SetStat(30, 123456, 7, 3, 2, 500);
-		Press("Stat Button");
+		Play.Press("Stat Button");
 		Engine.Run(1);
 
 		Assert.Equal("stat", Application.loadedLevelName);
@@ -147,13 +118,13 @@ public class MenuJobsTests {
 		Assert.Null(GameObject.Find("Retry Button"));
 		Assert.Null(GameObject.Find("Gem Bar"));
 
-		Press("Main Button");
+		Play.Press("Main Button");
 		Assert.Equal("Main", Application.loadedLevelName);
 	}
 
 	[Fact]
 	public void NewCharacterMarkerBlinksOnceAfterARunWithAnAffordableCharacter() {
-		Menu();
+		Play.Menu();
 		StatManager.Instance.PurchaseGold(150);
 		GameManager.Instance.isThisStatSceneFromGameScene = true;
 		Application.LoadLevel("stat");
@@ -163,7 +134,7 @@ public class MenuJobsTests {
 
 		Assert.NotEqual(a1, Alpha("New Character"));
 		Assert.True(Alpha("New Character") > 0);
-		Press("Main Button");
+		Play.Press("Main Button");
 		Assert.True(PlayerPrefs.HasKey("Character_Purchase_Notified: Archer"));
 
 		GameManager.Instance.isThisStatSceneFromGameScene = true;
@@ -174,37 +145,37 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void OptionTogglesFlipSaveAndAreReadBackOnTheNextStart() {
-		Menu();
-		Press("BGM Toggle");
+		Play.Menu();
+		Play.Press("BGM Toggle");
 		Assert.True(GameObject.Find("BGM").audio.isPlaying);
-		Press("Option Button");
-		Press("BGM Toggle");
-		Press("Vibration Toggle");
+		Play.Press("Option Button");
+		Play.Press("BGM Toggle");
+		Play.Press("Vibration Toggle");
 
 		Assert.False(GameObject.Find("BGM").audio.isPlaying);
 		Assert.Equal("False", PlayerPrefs.GetString("BGM_Sound"));
 		Assert.Equal("False", PlayerPrefs.GetString("Vibration"));
 		Assert.Equal("True", PlayerPrefs.GetString("Effect_Sound"));
 
-		Menu(true);
+		Play.Menu(keepSaves: true);
 		MusicAndSoundToggler toggler = (MusicAndSoundToggler)Object.FindObjectOfType(typeof(MusicAndSoundToggler));
 		Assert.False(GameObject.Find("BGM").audio.isPlaying);
 		Assert.False(toggler.musicButton.ToggleValue);
 		Assert.False(toggler.vibrationButton.ToggleValue);
 		Assert.True(toggler.sfxButton.ToggleValue);
-		Press("Option Button");
-		Press("BGM Toggle");
+		Play.Press("Option Button");
+		Play.Press("BGM Toggle");
 		Assert.True(GameObject.Find("BGM").audio.isPlaying);
 	}
 
 	[Fact]
 	public void ResetCardDeletesAllDataAfterTwoYes() {
-		Slider slider = Menu();
+		Slider slider = Play.Menu();
 		StatManager.Instance.PurchaseGold(150);
-		SlideTo(slider, "1_Archer");
-		Tap();
-		SlideTo(slider, "17_Reset");
-		Tap();
+		Play.SlideTo(slider, "1_Archer");
+		Play.Tap();
+		Play.SlideTo(slider, "17_Reset");
+		Play.Tap();
 		EtceteraAndroid.answer("Yes");
 		EtceteraAndroid.answer("Yes");
 		Engine.Run(1);
@@ -219,12 +190,12 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void ResetIsKeptBackByANoOnEitherAlert() {
-		Slider slider = Menu();
+		Slider slider = Play.Menu();
 		StatManager.Instance.PurchaseGold(150);
-		SlideTo(slider, "17_Reset");
-		Tap();
+		Play.SlideTo(slider, "17_Reset");
+		Play.Tap();
 		EtceteraAndroid.answer("No");
-		Tap();
+		Play.Tap();
 		EtceteraAndroid.answer("Yes");
 		EtceteraAndroid.answer("No");
 		Engine.Run(1);
@@ -236,7 +207,7 @@ public class MenuJobsTests {
 
 	[Fact]
 	public void BackKeyAsksToQuitAndOnlyYesQuits() {
-		Menu();
+		Play.Menu();
 		Engine.Key(KeyCode.Escape);
 		Engine.Step();
 		EtceteraAndroid.answer("No");
@@ -275,7 +246,7 @@ public class MenuJobsTests {
 	public void UnknownLanguageFallsBackToEnglishWithoutTheEventCard() {
 		Engine.Language = "Russian";
 		try {
-			Slider slider = Menu();
+			Slider slider = Play.Menu();
 
 			Assert.Equal(Language.English, LocalizationManager.Instance.LanguageToUse);
 			Assert.Equal("Menu_en", LocalizationManager.Instance.SpriteCollectionDataForUI.name);

@@ -40,6 +40,43 @@ static class Play {
 		Engine.Step();
 	}
 
+	/// <summary>
+	/// The main menu after its first-start GREE question is answered.
+	/// </summary>
+	public static Slider Menu(string greeAnswer = "Don't use", bool keepSaves = false) {
+		Start("Main", keepSaves);
+		Engine.Run(0.5f);
+		EtceteraAndroid.answer(greeAnswer);
+		Engine.Run(0.5f);
+		return (Slider)UnityEngine.Object.FindObjectOfType(typeof(Slider));
+	}
+
+	public static void Press(string name, float wait = 0.5f) {
+		Assert.True(Engine.Press(name), name);
+		Engine.Run(wait);
+	}
+
+	/// <summary>
+	/// A tap on the centre of the screen: the selected card of the carousel.
+	/// </summary>
+	public static void Tap() {
+		Engine.Touch(new Vector2(480, 320));
+		Engine.Run(0.5f);
+	}
+
+	/// <summary>
+	/// Slow swipes, one card each, until the named card is selected.
+	/// </summary>
+	public static Card SlideTo(Slider slider, string card) {
+		int target = slider.cardList.FindIndex(c => c.name == card);
+		while (slider.Indexer != target) {
+			bool left = slider.Indexer < target;
+			Engine.Swipe(new Vector2(left ? 700 : 450, 320), new Vector2(left ? 450 : 700, 320), 1);
+			Engine.Run(2);
+		}
+		return slider.cardList[target];
+	}
+
 	public static bool Saw(string text) {
 		lock (Lines) {
 			return Lines.Exists(line => line.Contains(text));

@@ -58,11 +58,6 @@ public class RunJobsTests {
 		}
 	}
 
-	static void Press(string name) {
-		Assert.True(Engine.Press(name), name);
-		Engine.Run(0.5f);
-	}
-
 	static string SpriteName(tk2dSprite s) {
 		return s.collection.spriteDefinitions[s.spriteId].name;
 	}
@@ -111,7 +106,7 @@ public class RunJobsTests {
 		Player(4);
 		Game.BerserkerCollected = 100;
 		Player(1.5f);
-		Press("Berserk Button");
+		Play.Press("Berserk Button");
 		CharacterBehaviour fighter = Game.characterManager.FirstCharacterBehaviour;
 		bool berserk = fighter.IsBerserker && Game.tileManager.isBerserkerMode;
 		Player(5);
@@ -174,14 +169,14 @@ public class RunJobsTests {
 		PlayerPrefs.SetInt("Character_Purchased: Hunter", 1);
 		StartRun(true);
 		Tutorial();
-		Press("Pause Button");
+		Play.Press("Pause Button");
 		int meters = Game.meters;
 		Engine.Run(1.5f);
 		bool paused = Time.timeScale == 0 && Game.meters == meters;
 		int party = Game.characterManager.characterList.Count;
-		Press("Tier1 Button");
+		Play.Press("Tier1 Button");
 		int hired = Game.characterManager.characterList.Count;
-		Press("Teleport Button");
+		Play.Press("Teleport Button");
 		Engine.Run(2);
 
 		Assert.True(paused);

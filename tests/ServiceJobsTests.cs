@@ -20,46 +20,17 @@ public class ServiceJobsTests {
 		return GameServer.Start(port);
 	}
 
-	// the main menu after its first-start GREE question is answered
-	static Slider Menu(string greeAnswer = "Don't use", bool keepSaves = false) {
-		Play.Start("Main", keepSaves);
-		Engine.Run(0.5f);
-		EtceteraAndroid.answer(greeAnswer);
-		Engine.Run(0.5f);
-		return (Slider)UnityEngine.Object.FindObjectOfType(typeof(Slider));
-	}
-
-	static void Press(string name) {
-		Assert.True(Engine.Press(name), name);
-		Engine.Run(1);
-	}
-
-	static void Tap() {
-		Engine.Touch(new Vector2(480, 320));
-		Engine.Run(0.5f);
-	}
-
-	// slow swipes, one card each, until the named card is selected
-	static void SlideTo(Slider slider, string card) {
-		int target = slider.cardList.FindIndex(c => c.name == card);
-		while (slider.Indexer != target) {
-			bool left = slider.Indexer < target;
-			Engine.Swipe(new Vector2(left ? 700 : 450, 320), new Vector2(left ? 450 : 700, 320), 1);
-			Engine.Run(2);
-		}
-	}
-
 	[Fact]
 	public void RubyPackIsTriedUnpaidAndCreditedOnlyWhenTheStorePays() {
 		using (Serve()) {
-			Slider slider = Menu();
-			SlideTo(slider, "14_Ruby1000");
-			Tap();
+			Slider slider = Play.Menu();
+			Play.SlideTo(slider, "14_Ruby1000");
+			Play.Tap();
 			int unpaid = StatManager.Instance.golds;
 			bool closed = Play.Saw("[progress] closed");
 			IABAndroid.pays = true;
 			try {
-				Tap();
+				Play.Tap();
 			} finally {
 				IABAndroid.pays = false;
 			}
@@ -77,11 +48,11 @@ public class ServiceJobsTests {
 		Engine.Market = "SK";
 		try {
 			using (Serve()) {
-				SlideTo(Menu(), "12_Ruby100");
-				Tap();
+				Play.SlideTo(Play.Menu(), "12_Ruby100");
+				Play.Tap();
 				EtceteraAndroid.answer("No");
 				bool closed = Play.Saw("[progress] closed");
-				Tap();
+				Play.Tap();
 				TstoreInAppManager.pays = true;
 				try {
 					EtceteraAndroid.answer("Yes");
@@ -101,14 +72,14 @@ public class ServiceJobsTests {
 	[Fact]
 	public void LinkCardOpensThePageAndPaysOnceAlsoAfterARestartInTheWindow() {
 		using (Serve()) {
-			SlideTo(Menu(), "15_Review");
-			Tap();
+			Play.SlideTo(Play.Menu(), "15_Review");
+			Play.Tap();
 			bool opened = Play.Saw("[url] https://play.example/store/apps/review");
 			int beforeRestart = StatManager.Instance.golds;
-			Slider slider = Menu("Don't use", true);
+			Slider slider = Play.Menu("Don't use", true);
 			int afterRestart = StatManager.Instance.golds;
-			SlideTo(slider, "15_Review");
-			Tap();
+			Play.SlideTo(slider, "15_Review");
+			Play.Tap();
 			Engine.Run(1.5f);
 
 			Assert.True(opened);
@@ -121,20 +92,20 @@ public class ServiceJobsTests {
 	[Fact]
 	public void BackupIsSavedToTheServerAndLoadedBack() {
 		using (GameServer server = Serve()) {
-			Menu();
-			Press("Social Button");
-			Press("Load");
+			Play.Menu();
+			Play.Press("Social Button", 1);
+			Play.Press("Load", 1);
 			EtceteraAndroid.answer("Yes");
 			Engine.Run(1);
 			bool error = Play.Saw("[alert] NorriMex: No saved data for this device. [OK]");
 			EtceteraAndroid.answer("OK");
-			Press("Save");
+			Play.Press("Save", 1);
 			EtceteraAndroid.answer("Yes");
 			Engine.Run(1);
 			bool saved = Play.Saw("[alert] NorriMex: Game Saved! [OK]") && server.backups.ContainsKey(SystemInfo.deviceUniqueIdentifier);
 			EtceteraAndroid.answer("OK");
 			StatManager.Instance.PurchaseGold(300);
-			Press("Load");
+			Play.Press("Load", 1);
 			EtceteraAndroid.answer("Yes");
 			Engine.Run(1);
 
@@ -172,8 +143,8 @@ public class ServiceJobsTests {
 				server.eventOpen = true;
 				server.link = "http://127.0.0.1/event/info";
 				server.coupon = "C0UP0N";
-				SlideTo(Menu("使わない"), "-1_NorriMex2");
-				Tap();
+				Play.SlideTo(Play.Menu("使わない"), "-1_NorriMex2");
+				Play.Tap();
 				EtceteraAndroid.answer("More info");
 
 				Assert.True(Play.Saw("[alert] Event: Your coupon code: C0UP0N [OK] [More info]"));
@@ -188,16 +159,16 @@ public class ServiceJobsTests {
 	public void GreeSendsNothingWithoutConsentAndReportsOnceAgreed() {
 		using (Serve()) {
 			Gree.Achievement.Configure("gree_Archer", "Archer");
-			Slider slider = Menu("back");
-			Press("Leaderboard");
+			Slider slider = Play.Menu("back");
+			Play.Press("Leaderboard", 1);
 			bool sentWithoutConsent = Play.Saw("[gree]");
-			Press("Option Button");
-			Press("Gree Toggle");
+			Play.Press("Option Button", 1);
+			Play.Press("Gree Toggle", 1);
 			EtceteraAndroid.answer("Use");
-			Press("Leaderboard");
+			Play.Press("Leaderboard", 1);
 			StatManager.Instance.PurchaseGold(100);
-			SlideTo(slider, "1_Archer");
-			Tap();
+			Play.SlideTo(slider, "1_Archer");
+			Play.Tap();
 
 			Assert.False(sentWithoutConsent);
 			Assert.Equal(1, DaldebexPrefer.GetInt("Use_Gree"));
@@ -213,19 +184,19 @@ public class ServiceJobsTests {
 			Play.Start("Main");
 			PlayerPrefs.SetInt("golds", 1000);
 			PlayerPrefs.SetInt("Character_Purchased: Archer", 1);
-			Menu("Don't use", true);
+			Play.Menu("Don't use", true);
 			FlurryAndroid.events.Clear();
-			Tap();
+			Play.Tap();
 			Engine.Run(1);
 			// the tutorial ends after a double jump and an attack
 			foreach (float x in new[] { 200, 200, 700 }) {
 				Engine.Touch(new Vector2(x, 300));
 				Engine.Run(x == 700 ? 3 : 0.3f);
 			}
-			Press("Pause Button");
-			Press("Tier1 Button");
+			Play.Press("Pause Button", 1);
+			Play.Press("Tier1 Button", 1);
 			bool queued = !FlurryAndroid.events.Exists(e => e.StartsWith("MercenaryPurchased"));
-			Press("Resume Button");
+			Play.Press("Resume Button", 1);
 			for (int i = 0; i < 240 && !GameManager.Instance.isGameOver; i++) {
 				Engine.Run(0.5f);
 			}
