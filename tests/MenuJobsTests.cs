@@ -8,8 +8,7 @@ using Xunit;
 public class MenuJobsTests {
 
 	static string SpriteName(string objectName) {
-		tk2dSprite s = GameObject.Find(objectName).GetComponent<tk2dSprite>();
-		return s.collection.spriteDefinitions[s.spriteId].name;
+		return Play.SpriteName(GameObject.Find(objectName).GetComponent<tk2dSprite>());
 	}
 
 	static string Text(string objectName) {
@@ -52,7 +51,7 @@ public class MenuJobsTests {
 		Card archer = slider.cardList[slider.Indexer];
 		tk2dSprite caption = archer.GetComponent<CharacterName>().text;
 		Assert.Equal("1_Archer", archer.name);
-		Assert.Equal("name_archer", caption.collection.spriteDefinitions[caption.spriteId].name);
+		Assert.Equal("name_archer", Play.SpriteName(caption));
 		Assert.Equal("100 Rubies", Text("Price"));
 		Assert.Equal("select_ruby", SpriteName("Upper Caption"));
 		Assert.Equal(1f, Alpha("Icon Unknown"));

@@ -77,6 +77,10 @@ static class Play {
 		return slider.cardList[target];
 	}
 
+	public static string SpriteName(tk2dSprite s) {
+		return s.collection.spriteDefinitions[s.spriteId].name;
+	}
+
 	public static bool Saw(string text) {
 		lock (Lines) {
 			return Lines.Exists(line => line.Contains(text));

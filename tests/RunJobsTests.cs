@@ -58,10 +58,6 @@ public class RunJobsTests {
 		}
 	}
 
-	static string SpriteName(tk2dSprite s) {
-		return s.collection.spriteDefinitions[s.spriteId].name;
-	}
-
 	static string[] Party() {
 		return Game.characterManager.characterList.Select(c => c.characterType.ToString()).ToArray();
 	}
@@ -195,7 +191,7 @@ public class RunJobsTests {
 		}
 		int meters = StatManager.Instance.bestDistance;
 		Engine.Run(0.1f);
-		string reason = SpriteName(GameObject.Find("Die Reason").GetComponent<ShowDieReason>().image[0]);
+		string reason = Play.SpriteName(GameObject.Find("Die Reason").GetComponent<ShowDieReason>().image[0]);
 		Engine.Run(4);
 
 		Assert.Equal("KilledBy" + Game.dieType.ToString().Substring(3), reason);
