@@ -77,7 +77,7 @@ public static class GameScenes {
 
 	// a sprite collection kept as an asset: the first name, then count names numbered from 1
 	static tk2dSpriteCollectionData Art(string first, int count, string prefix) {
-		tk2dSpriteCollectionData c = Collection(new[] { first }.Concat(Enumerable.Range(1, count).Select(i => prefix + i)).ToArray());
+		tk2dSpriteCollectionData c = Collection(prefix, new[] { first }.Concat(Enumerable.Range(1, count).Select(i => prefix + i)).ToArray());
 		Engine.MakePrefab(c.gameObject);
 		return c;
 	}
@@ -101,7 +101,7 @@ public static class GameScenes {
 		c.transform.localScale = new Vector3(40, 90, 1);
 		AudioSource voice = Add<AudioSource>(c);
 		Add<CharacterPerk>(c, p => { if (perk != null) typeof(CharacterPerk).GetField(perk).SetValue(p, true); });
-		Body(c);
+		Body(c, type.ToString());
 		Add<CharacterBehaviour>(c, b => {
 			b.characterType = type;
 			b.jumpSound = voice;
@@ -121,7 +121,7 @@ public static class GameScenes {
 	// the animated body of a hero or monster: one clip cut into the nine motions, 30 frames each
 	static readonly string[] motions = { "running", "attacking", "singleJump", "doubleJump", "dieEnemy", "dieBarrier", "berserk", "idle", "hit" };
 
-	static CharacterAnimationMixer Body(GameObject owner) {
+	static CharacterAnimationMixer Body(GameObject owner, string name) {
 		CharacterAnimationLinkCache link = Add<CharacterAnimationLinkCache>(owner, l => {
 			for (int i = 0; i < motions.Length; i++) {
 				typeof(CharacterAnimationLinkCache).GetField(motions[i]).SetValue(l, motion);
@@ -130,7 +130,7 @@ public static class GameScenes {
 			}
 			l.runningWrapMode = l.berserkgWrapMode = l.idleWrapMode = WrapMode.Loop;
 		});
-		GameObject body = Obj("Body", owner);
+		GameObject body = Obj(name, owner);
 		SpriteRenderer look = Add<SpriteRenderer>(body);
 		SpriteAnimation play = Add<SpriteAnimation>(body);
 		return Add<CharacterAnimationMixer>(body, m => { m.characterLink = link; m.spriteAnimation = play; m.spriteRenderer = look; });
@@ -142,7 +142,7 @@ public static class GameScenes {
 		tk2dAnimatedSprite look = Add<tk2dAnimatedSprite>(child);
 		T o = Add<T>(child, b => { b.objectType = kind; b.dimension = size; b.valueToKill = value; b.visual = look; b.playDieSound = true; });
 		if (o is EnemyObjectBehaviour) {
-			((EnemyObjectBehaviour)(object)o).monsterAnimation = Body(child);
+			((EnemyObjectBehaviour)(object)o).monsterAnimation = Body(child, name + " Motion");
 			o.comboShow = Add<ComboShow>(child, s => s.text = Text("Combo", child, 0, 48));
 		}
 		if (set != null) {
@@ -180,7 +180,7 @@ public static class GameScenes {
 		Add<AudioSource>(Obj("BGM"));
 		Add<AudioSource>(Obj("Start Berserk"));
 		// the HUD, made before the GUIManager so that its gauges start first
-		tk2dSpriteCollectionData faces = Collection(Enum.GetNames(typeof(FaceOfQuest)));
+		tk2dSpriteCollectionData faces = Collection("Quest Faces", Enum.GetNames(typeof(FaceOfQuest)));
 		HUDImage hud = Add<HUDImage>(Obj("HUD Image", gui), h => {
 			h.faceKeys = Enum.GetValues(typeof(FaceOfQuest)).Cast<FaceOfQuest>().ToList();
 			h.path = Enum.GetNames(typeof(FaceOfQuest)).ToList();
@@ -264,7 +264,7 @@ public static class GameScenes {
 		GameObject sounds = Obj("EffectSoundManager");
 		int slots = Enum.GetValues(typeof(SoundEffectType)).Length;
 		Add<EffectSoundManager>(sounds, s => {
-			s.soundSource = Enumerable.Range(0, slots).Select(i => sounds.AddComponent<AudioSource>()).ToList();
+			s.soundSource = Enumerable.Range(0, slots).Select(i => Add<AudioSource>(sounds, a => a.clip = new AudioClip { name = ((SoundEffectType)i).ToString() })).ToList();
 			s.soundTime = Enumerable.Repeat(0f, slots).ToList();
 			s.soundDuration = Enumerable.Repeat(0.2f, slots).ToList();
 		});
@@ -306,8 +306,8 @@ public static class GameScenes {
 			b.characterMercenary = mercenary;
 			b.boosterUI = shopUI;
 			b.teleportPrice = 100;
-			b.mercSuccess = guiManager.AddComponent<AudioSource>();
-			b.mercFail = guiManager.AddComponent<AudioSource>();
+			b.mercSuccess = Add<AudioSource>(guiManager, a => a.clip = new AudioClip { name = "merc success" });
+			b.mercFail = Add<AudioSource>(guiManager, a => a.clip = new AudioClip { name = "merc fail" });
 		});
 		shopUI.characterManager = characters;
 		shopUI.boosterManager = booster;
@@ -332,7 +332,7 @@ public static class GameScenes {
 	static void DieReason() {
 		GameObject root = Obj("Die Reason");
 		GameObject curtain = Add<MeshRenderer>(Obj("Die Curtain", root)).gameObject;
-		tk2dSpriteCollectionData badges = Collection("KilledByBarrier", "KilledByDive", "KilledByMonster", "MissionClear", "NewRecord", "BossKill");
+		tk2dSpriteCollectionData badges = Collection("Badges", "KilledByBarrier", "KilledByDive", "KilledByMonster", "MissionClear", "NewRecord", "BossKill");
 		List<tk2dSprite> images = new[] { "Die Reason Image", "Mission Badge", "Record Badge", "Boss Badge" }
 			.Select((name, i) => Sprite(name, root, 0, 0, badges, i == 0 ? 0 : i + 2)).ToList();
 		Add<ShowDieReason>(root, s => s.image = images);

@@ -40,8 +40,7 @@ public static class MenuScenes {
 	public static void Register() {
 		Engine.Build(() => {
 			foreach (string code in languageCodes) {
-				GameObject menu = MenuCollection().gameObject;
-				menu.name = "Menu_" + code;
+				GameObject menu = MenuCollection("Menu_" + code).gameObject;
 				Engine.MakePrefab(menu);
 				Engine.RegisterPrefab(menu.name, menu);
 			}
@@ -56,11 +55,11 @@ public static class MenuScenes {
 	}
 
 	// every sprite name the menus ask the localized collection for: card names and infos, the action captions
-	static tk2dSpriteCollectionData MenuCollection() {
+	static tk2dSpriteCollectionData MenuCollection(string name) {
 		IEnumerable<string> names = characters.Select(Lower).Concat(new[] { "ruby", "reset", "review", "like", "norrimex2" }).Select(n => "name_" + n)
 			.Concat(characters.Select(Lower).Concat(new[] { "ruby100", "ruby300", "ruby1000", "reset", "review", "like", "norrimex2" }).Select(n => "info_" + n))
 			.Concat(new[] { "play", "buy", "ruby", "dollar", "reset", "review", "like", "gift", "norrimex2" }.Select(n => "select_" + n));
-		return Collection(names.ToArray());
+		return Collection(name, names.ToArray());
 	}
 
 	// one text per Language value (English, Korean, Japanese, Chinese, Italian, French, German, Spanish); English where none is given
@@ -177,7 +176,7 @@ public static class MenuScenes {
 		}
 		Camera mainCamera = Cam("Main Camera", 1, 1);
 		GameObject gui = Cam("GUI Camera", 320, 1 << GuiLayer).gameObject;
-		tk2dSpriteCollectionData ui = Collection(buttonSprites);
+		tk2dSpriteCollectionData ui = Collection("Buttons", buttonSprites);
 		AudioSource bgm = Add<AudioSource>(Obj("BGM"));
 
 		GameObject menuObject = Obj("MainMenu");
@@ -209,7 +208,7 @@ public static class MenuScenes {
 		slider.thirdColor = new Color(0.45f, 0.45f, 0.45f, 1);
 		slider.finalColor = new Color(0.25f, 0.25f, 0.25f, 1);
 		string[] iconNames = { "Stable", "Unknown", "Money", "Reset", "Review", "Like" };
-		tk2dSpriteCollectionData icons = Collection(iconNames.Select(n => "icon_" + n.ToLowerInvariant()).ToArray());
+		tk2dSpriteCollectionData icons = Collection("Icons", iconNames.Select(n => "icon_" + n.ToLowerInvariant()).ToArray());
 		Func<string, tk2dSprite> icon = n => Sprite("Icon " + n, gui, 0, -150, icons, Array.IndexOf(iconNames, n));
 		slider.iconForStable = icon("Stable");
 		slider.iconForUnknown = icon("Unknown");
@@ -242,7 +241,7 @@ public static class MenuScenes {
 			CharacterType type = characters[i];
 			GameObject go = cardObject(i + "_" + type, string.Empty);
 			go.GetComponent<CharacterName>().characterType = type;
-			GameObject figure = Obj("Figure", go);
+			GameObject figure = Obj("Figure " + type, go);
 			Add<EasyMotion2D.SpriteRenderer>(figure);
 			Add<SpriteAnimation>(figure);
 			Add<CharacterAnimationLinkCache>(figure, l => {
@@ -316,8 +315,8 @@ public static class MenuScenes {
 	static void BuildStat() {
 		Add<EnsureEssentialIncluded>(Obj("Essential"), e => e.EssentiallyAddedPrefab = Essentials);
 		GameObject gui = Cam("GUI Camera", 320, -1).gameObject;
-		tk2dSpriteCollectionData ui = Collection(buttonSprites);
-		tk2dSpriteCollectionData faces = Collection(characters.Select(c => "face_" + Lower(c)).ToArray());
+		tk2dSpriteCollectionData ui = Collection("Buttons", buttonSprites);
+		tk2dSpriteCollectionData faces = Collection("Faces", characters.Select(c => "face_" + Lower(c)).ToArray());
 		GameObject bgm = Obj("BGM");
 		Add<PlayBGM>(bgm, p => p.bgm = Add<AudioSource>(bgm));
 

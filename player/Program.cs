@@ -1,6 +1,7 @@
 // The start program: the Unity player's part. Registers the scenes, loads scene 0, runs the frame loop and the input lines
-// (wait, touch, swipe, press, key, answer, gui, show, # comments) and prints what a player sees: scene loads, alerts, URLs,
-// and every visible tk2dTextMesh text when it changes.
+// (wait, touch, swipe, press, key, answer, gui, show, background, foreground, # comments) and prints what a player sees and
+// hears: scene loads, alerts, URLs, sounds as they start, and every visible tk2dTextMesh text when it changes. Ends when the
+// game quits.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,7 +24,7 @@ public static class Program
 		Frames(1);
 		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
 		string line;
-		while ((line = input.ReadLine()) != null)
+		while (!Engine.HasQuit && (line = input.ReadLine()) != null)
 		{
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#"))
@@ -65,11 +66,22 @@ public static class Program
 			case "show":
 				Engine.Output("[show] scene " + Application.loadedLevelName);
 				foreach (tk2dTextMesh t in Visible())
-					Engine.Output("[text] " + t.name + ": " + t.text);
-				foreach (tk2dSprite p in OnScreen<tk2dSprite>().Where(p => p.color.a > 0 && p.collection))
-					Engine.Output("[sprite] " + p.name + ": " + p.collection.spriteDefinitions[p.spriteId].name);
-				foreach (AudioSource a in Engine.Objects.Select(g => g.GetComponent<AudioSource>()).Where(a => a && a.isPlaying))
-					Engine.Output("[audio] " + a.name + " playing");
+					Engine.Output("[text] " + t.name + ": " + t.text + Tint(t.color));
+				foreach (GameObject g in InView())
+				{
+					string look = Look(g);
+					if (look != null)
+						Engine.Output("[sprite] " + g.name + look);
+				}
+				foreach (AudioSource a in Engine.Objects.SelectMany(g => g.GetComponents<AudioSource>()).Where(a => a.isPlaying))
+					Engine.Output("[audio] " + a.name + (a.clip ? ": " + a.clip.name : "") + " playing");
+				break;
+			case "background":
+				Engine.Pause(true);
+				break;
+			case "foreground":
+				Engine.Pause(false);
+				Frames(2);
 				break;
 			default:
 				Engine.Output("[input] unknown line: " + line);
@@ -90,7 +102,7 @@ public static class Program
 
 	static void Frames(int count)
 	{
-		for (int i = 0; i < count; i++)
+		for (int i = 0; i < count && !Engine.HasQuit; i++)
 		{
 			Engine.Step();
 			List<tk2dTextMesh> now = Visible();
@@ -109,16 +121,43 @@ public static class Program
 	// texts on screen: active, rendered, not transparent, and in a camera's view
 	static List<tk2dTextMesh> Visible()
 	{
-		return OnScreen<tk2dTextMesh>().Where(t => t.text.Length > 0 && t.color.a > 0).ToList();
+		return InView().Select(g => g.GetComponent<tk2dTextMesh>())
+			.Where(t => t && t.enabled && (!t.renderer || t.renderer.enabled) && t.text.Length > 0 && t.color.a > 0).ToList();
 	}
 
-	static List<T> OnScreen<T>() where T : Behaviour
+	// what a drawn object shows: a 2D Toolkit sprite (its collection and sprite, if it has one), an animated body, or a
+	// mesh (its texture, if it has one), with its colour when tinted or faded; null when nothing of it is seen
+	static string Look(GameObject g)
+	{
+		tk2dSprite s = g.GetComponent<tk2dSprite>();
+		EasyMotion2D.SpriteRenderer body = g.GetComponent<EasyMotion2D.SpriteRenderer>();
+		Renderer r = g.renderer;
+		if (r && !r.enabled)
+			return null;
+		if (s && s.enabled)
+			return Shown(s.collection ? ": " + s.collection.name + "/" + s.collection.spriteDefinitions[s.spriteId].name : "", s.color);
+		if (body && body.enabled)
+			return Shown("", body.color);
+		if (r && !g.GetComponent<tk2dTextMesh>())
+			return Shown(r.material.mainTexture ? ": " + r.material.mainTexture.name : "", r.material.color);
+		return null;
+	}
+
+	static string Shown(string what, Color c)
+	{
+		return c.a > 0 ? what + Tint(c) : null;
+	}
+
+	static string Tint(Color c)
+	{
+		return c.r == 1 && c.g == 1 && c.b == 1 && c.a == 1 ? "" : " " + c;
+	}
+
+	static List<GameObject> InView()
 	{
 		GameObject[] objects = Engine.Objects.Where(g => g.activeInHierarchy).ToArray();
 		Camera[] cams = objects.Select(g => g.GetComponent<Camera>()).Where(c => c && c.enabled).ToArray();
-		return objects.Select(g => g.GetComponent<T>())
-			.Where(t => t && t.enabled && (!t.renderer || t.renderer.enabled)
-				&& (cams.Length == 0 || cams.Any(c => Sees(c, t.gameObject)))).ToList();
+		return objects.Where(g => cams.Length == 0 || cams.Any(c => Sees(c, g))).ToList();
 	}
 
 	static bool Sees(Camera c, GameObject g)

@@ -38,8 +38,8 @@ static class SceneKit {
 		return Add<T>(go, b => { b.targetObject = target; b.messageName = message; });
 	}
 
-	public static tk2dSpriteCollectionData Collection(params string[] spriteNames) {
-		return Add<tk2dSpriteCollectionData>(new GameObject("Collection"), c => c.spriteDefinitions =
+	public static tk2dSpriteCollectionData Collection(string name, params string[] spriteNames) {
+		return Add<tk2dSpriteCollectionData>(new GameObject(name), c => c.spriteDefinitions =
 			Array.ConvertAll(spriteNames, n => new tk2dSpriteDefinition { name = n }));
 	}
 }

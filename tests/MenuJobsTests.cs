@@ -212,12 +212,13 @@ public class MenuJobsTests {
 		EtceteraAndroid.answer("No");
 		Engine.Run(0.5f);
 		Assert.True(Play.Saw("[alert] Notice: Quit the game? [Yes] [No]"));
-		Assert.False(Play.Saw("[quit]"));
+		Assert.False(Engine.HasQuit);
 
 		Engine.Key(KeyCode.Backspace);
 		Engine.Step();
 		EtceteraAndroid.answer("Yes");
 		Assert.True(Play.Saw("[quit]"));
+		Assert.True(Engine.HasQuit);
 	}
 
 	[Fact]

@@ -183,6 +183,20 @@ public class RunJobsTests {
 	}
 
 	[Fact]
+	public void LeavingTheAppPausesTheRun() {
+		StartRun();
+		Tutorial();
+		Engine.Pause(true);
+		Engine.Pause(false);
+		int meters = Game.meters;
+		Engine.Run(1);
+
+		Assert.Equal(meters, Game.meters);
+		Assert.True(PauseManager.Instance.IsGamePaused);
+		Assert.True(GameObject.Find("Resume Button").activeInHierarchy);
+	}
+
+	[Fact]
 	public void LosingTheRunShowsTheDieReasonSavesTheStatsAndOpensTheStatScreen() {
 		StartRun();
 		Tutorial();

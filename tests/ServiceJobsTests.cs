@@ -117,7 +117,7 @@ public class ServiceJobsTests {
 	}
 
 	[Fact]
-	public void PendingAwardIsShownAndCreditedOnce() {
+	public void PendingAwardIsCreditedOnceOnEnteringTheMenuOrComingBack() {
 		using (GameServer server = Serve()) {
 			server.award = 30;
 			Play.Start("Main");
@@ -126,11 +126,17 @@ public class ServiceJobsTests {
 			EtceteraAndroid.answer("Don't use");
 			Application.LoadLevel("Main");
 			Engine.Run(1);
+			bool once = Play.Lines.FindAll(l => l.StartsWith("[alert] NorriMex: 30Rubies !!")).Count == 1 && Play.Saw("[log] No Reward");
+			// set while the app is in the background: fetched on the return
+			Engine.Pause(true);
+			server.award = 20;
+			Engine.Pause(false);
+			Engine.Run(1);
 
-			Assert.Single(Play.Lines.FindAll(l => l.StartsWith("[alert] NorriMex: 30Rubies !!")));
-			Assert.Equal(30, StatManager.Instance.golds);
+			Assert.True(once);
+			Assert.True(Play.Saw("[alert] NorriMex: 20Rubies !!"));
+			Assert.Equal(50, StatManager.Instance.golds);
 			Assert.Equal(0, server.award);
-			Assert.True(Play.Saw("[log] No Reward"));
 		}
 	}
 

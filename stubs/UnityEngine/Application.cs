@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application (scene loads through Engine, OpenURL/Quit print), RuntimePlatform, SystemLanguage, SystemInfo, Handheld.
+// Stand-in for UnityEngine.Application (scene loads through Engine, OpenURL prints, Quit ends the frames), RuntimePlatform, SystemLanguage, SystemInfo, Handheld.
 using System;
 
 namespace UnityEngine
@@ -18,7 +18,11 @@ namespace UnityEngine
 		}
 
 		public static void OpenURL(string url) { Engine.Print("[url] " + url); }
-		public static void Quit() { Engine.Print("[quit]"); }
+		public static void Quit()
+		{
+			Engine.Print("[quit]");
+			Engine.Quit();
+		}
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }

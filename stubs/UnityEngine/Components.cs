@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's built-in components: Camera (orthographic), Collider/BoxCollider (ray hits), Renderer, MeshRenderer,
-// MeshFilter, AudioSource (no sound), Animation, ParticleAnimator, ParticleEmitter; TransparencySortMode, WrapMode.
+// MeshFilter, AudioSource (no sound, prints when one starts), Animation, ParticleAnimator, ParticleEmitter; TransparencySortMode, WrapMode.
 using System;
 using System.Linq;
 
@@ -143,7 +143,7 @@ namespace UnityEngine
 		public Mesh mesh { get { return shared ?? (shared = new Mesh()); } set { shared = value; } }
 	}
 
-	// no sound: only the state
+	// no sound: the state, and a line when a sound starts
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -153,11 +153,20 @@ namespace UnityEngine
 		public float volume { get { return vol; } set { vol = value; } }
 		public float pitch { get { return pit; } set { pit = value; } }
 		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
+
+		public void Play()
+		{
+			playing = true;
+			Started(name, clip);
+		}
+
 		public void Stop() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+		public void PlayOneShot(AudioClip clip) { Started(name, clip); }
+		// as Unity: a one-shot object plays it
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { Started("One shot audio", clip); }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { Started("One shot audio", clip); }
+
+		static void Started(string source, AudioClip clip) { Engine.Print("[sound] " + source + (clip ? ": " + clip.name : "")); }
 	}
 
 	public class Animation : Behaviour

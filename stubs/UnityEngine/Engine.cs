@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the host API (settings, scenes, prefabs, frames, input) the start program and tests drive.
+// Stand-in for the Unity player loop: the host API (settings, scenes, prefabs, frames, input, background and return, quit) the start program and tests drive.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,6 +32,10 @@ namespace UnityEngine
 		internal static string loadedLevelName = "";
 		internal static string gui;
 		internal static bool inGui;
+		static bool away, quitting, stepping;
+
+		// true once Application.Quit has run its course: no more frames
+		public static bool HasQuit { get; private set; }
 
 		static Engine()
 		{
@@ -85,6 +89,7 @@ namespace UnityEngine
 			timeScale = 1;
 			loadedLevel = -1;
 			loadedLevelName = "";
+			away = quitting = stepping = HasQuit = false;
 			Random.rng = new System.Random(0);
 			PlayerPrefs.Load();
 		}
@@ -128,6 +133,9 @@ namespace UnityEngine
 
 		public static void Step()
 		{
+			if (away || HasQuit)
+				return;
+			stepping = true;
 			foreach (WWW w in downloads.ToArray())
 				w.Finish();
 			downloads.Clear();
@@ -167,6 +175,43 @@ namespace UnityEngine
 				Action load = loads[0];
 				loads.RemoveAt(0);
 				load();
+			}
+			stepping = false;
+			if (quitting)
+				Quit();
+		}
+
+		// Application.Quit: OnApplicationQuit to every behaviour at the end of the frame (now, between frames), then no more frames
+		internal static void Quit()
+		{
+			quitting = true;
+			if (stepping || HasQuit)
+				return;
+			Send(Behaviours(), "OnApplicationQuit");
+			HasQuit = true;
+		}
+
+		// the app goes to the background (no frames run) or comes back, as the Unity player tells every active behaviour
+		public static void Pause(bool paused)
+		{
+			away = paused;
+			Send(Behaviours(), "OnApplicationPause", paused);
+		}
+
+		static void Send(List<MonoBehaviour> list, string message, params object[] args)
+		{
+			foreach (MonoBehaviour b in list)
+			{
+				MethodInfo m = Method(b.GetType(), message, args.Length);
+				try
+				{
+					if (m != null && !b.destroyed)
+						m.Invoke(b, args);
+				}
+				catch (Exception e)
+				{
+					Report(e);
+				}
 			}
 		}
 

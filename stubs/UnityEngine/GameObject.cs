@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.GameObject: name, active state, layer, tag, components, Find, SendMessage.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -91,6 +92,8 @@ namespace UnityEngine
 					return (T)c;
 			return null;
 		}
+
+		public T[] GetComponents<T>() where T : Component { return comps.OfType<T>().ToArray(); }
 
 		public Component GetComponent(string type)
 		{

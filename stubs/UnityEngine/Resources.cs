@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		// a registered prefab, else src/Resources/<path>.txt|.json|.bytes as a TextAsset or <path>.png as a Texture2D, else null
+		// a registered prefab, else src/Resources/<path>.txt|.json|.bytes as a TextAsset or <path>.png as a Texture2D named by its path, else null
 		public static Object Load(string path)
 		{
 			Object o;
@@ -20,7 +20,7 @@ namespace UnityEngine
 			if (!File.Exists(file + ".png"))
 				return null;
 			byte[] png = File.ReadAllBytes(file + ".png");
-			return new Texture2D(BigEndian(png, 16), BigEndian(png, 20)) { name = Path.GetFileName(path) };
+			return new Texture2D(BigEndian(png, 16), BigEndian(png, 20)) { name = path };
 		}
 
 		static int BigEndian(byte[] b, int at) { return b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]; }
