@@ -201,18 +201,8 @@ namespace UnityEngine
 		static void Send(List<MonoBehaviour> list, string message, params object[] args)
 		{
 			foreach (MonoBehaviour b in list)
-			{
-				MethodInfo m = Method(b.GetType(), message, args.Length);
-				try
-				{
-					if (m != null && !b.destroyed)
-						m.Invoke(b, args);
-				}
-				catch (Exception e)
-				{
-					Report(e);
-				}
-			}
+				if (!b.destroyed)
+					Call(b, message, args);
 		}
 
 		static List<MonoBehaviour> Behaviours()
@@ -255,14 +245,14 @@ namespace UnityEngine
 			return m;
 		}
 
-		internal static bool Call(Component c, string name)
+		internal static bool Call(Component c, string name, params object[] args)
 		{
-			MethodInfo m = Method(c.GetType(), name, 0);
+			MethodInfo m = Method(c.GetType(), name, args.Length);
 			if (m == null)
 				return false;
 			try
 			{
-				IEnumerator routine = m.Invoke(c, null) as IEnumerator;
+				IEnumerator routine = m.Invoke(c, args) as IEnumerator;
 				if (routine != null)
 					((MonoBehaviour)c).StartCoroutine(routine);
 			}
