@@ -23,6 +23,7 @@ public class AwardReciever : MonoBehaviour {
 		Debug.Log ("Retrieve Award");
 
 		if (saveLoadAPIManager != null) {
+			saveLoadAPIManager.AwardGetEvent -= OnAwardget;
 			saveLoadAPIManager.AwardGetEvent += OnAwardget;
 			saveLoadAPIManager.AwardGet (SystemInfo.deviceUniqueIdentifier, SaveLoadManager.EncryptDecrypt (SystemInfo.deviceUniqueIdentifier));
 		}

@@ -53,13 +53,15 @@ public class CardForNorriMex2 : Card {
 		// An open event takes priority over the link-only message. norrimex2Code is empty if the coupon
 		// request has not finished or failed.
 		if(isEventOpen){
-			// The handler is added on every alert and removes itself on the first click, so the
-			// subscription never builds up.
+			// The handlers are added on every alert and remove themselves on the first click or on
+			// a dismissal, so the subscription never builds up.
 			EtceteraAndroidManager.alertButtonClickedEvent += alertButtonClicked;			
+			EtceteraAndroidManager.alertCancelledEvent += alertCancelled;
 			EtceteraAndroid.showAlert(eventCodeTitle, eventCodeMessage + norrimex2Code, OK, MoreInfo);
 		}
 		else if(isLinkAvail){
 			EtceteraAndroidManager.alertButtonClickedEvent += alertButtonClicked;			
+			EtceteraAndroidManager.alertCancelledEvent += alertCancelled;
 			EtceteraAndroid.showAlert(eventOverTitle, eventOverMessage + norrimex2Code, OK, MoreInfo);
 		}
 			
@@ -72,11 +74,18 @@ public class CardForNorriMex2 : Card {
 	void alertButtonClicked(string text)
 	{
 			EtceteraAndroidManager.alertButtonClickedEvent -= alertButtonClicked;			
+			EtceteraAndroidManager.alertCancelledEvent -= alertCancelled;
 			// Only an absolute http or https URL from the service is opened.
 			if( text.Equals(MoreInfo) && IsWebLink(linkToUse))
 			{
 				Application.OpenURL(linkToUse);
 			}
+	}
+
+	void alertCancelled()
+	{
+			EtceteraAndroidManager.alertButtonClickedEvent -= alertButtonClicked;
+			EtceteraAndroidManager.alertCancelledEvent -= alertCancelled;
 	}
 
 	static private bool IsWebLink(string url)
@@ -100,7 +109,7 @@ public class CardForNorriMex2 : Card {
 		// null.
 		if(www.error == null){
 			Hashtable hash = MiniJSON.jsonDecode(www.text) as Hashtable;
-			if(hash.ContainsKey("event") && (bool)hash["event"]){
+			if(hash != null && hash.ContainsKey("event") && (bool)hash["event"]){
 				Debug.Log("NorriMex2 event is opened");
 				isEventOpen = true;
 			}
@@ -119,7 +128,7 @@ public class CardForNorriMex2 : Card {
 		
 		if(www.error == null){
 			Hashtable hash = MiniJSON.jsonDecode(www.text) as Hashtable;
-			if(hash.ContainsKey("link") && (bool) hash["link"] ){
+			if(hash != null && hash.ContainsKey("link") && (bool) hash["link"] ){
 				isLinkAvail = true;
 				// linkToUse stays a string; a missing or non-string "url" leaves it null, which
 				// IsWebLink rejects.
@@ -154,7 +163,7 @@ public class CardForNorriMex2 : Card {
 		
 		if(www.error == null){
 			Hashtable hash = MiniJSON.jsonDecode(www.text) as Hashtable;
-			if(hash.ContainsKey("coupon")){
+			if(hash != null && hash.ContainsKey("coupon")){
 				norrimex2Code = hash["coupon"] as string;
 				Debug.Log("NorriMex2 event coupon is " + norrimex2Code);
 			}

@@ -46,12 +46,14 @@ public class CardForReset : Card {
 		public void FirstAsk(){
 			resetEnum = ResetEnumWarning.firstAst;
 			EtceteraAndroidManager.alertButtonClickedEvent += alertButtonClicked;
+			EtceteraAndroidManager.alertCancelledEvent += alertCancelled;
 			EtceteraAndroid.showAlert(localizationManager.WarningTitle(),localizationManager.ResetAsk(), localizationManager.YesText(), localizationManager.NoText());		
 		}
 		
 		public void SecondAsk(){
 			resetEnum = ResetEnumWarning.secondAsk;
 			EtceteraAndroidManager.alertButtonClickedEvent += alertButtonClicked;
+			EtceteraAndroidManager.alertCancelledEvent += alertCancelled;
 			EtceteraAndroid.showAlert(localizationManager.WarningTitle(),localizationManager.ResetAsk2(), localizationManager.YesText(), localizationManager.NoText());		
 		}
 		
@@ -60,6 +62,7 @@ public class CardForReset : Card {
 			// Unsubscribes before SecondAsk subscribes again, so each alert has exactly one
 			// handler.
 			EtceteraAndroidManager.alertButtonClickedEvent -= alertButtonClicked;
+			EtceteraAndroidManager.alertCancelledEvent -= alertCancelled;
 			
 			// Any answer other than the localized Yes text, including No, ends the flow without
 			// resetting.
@@ -71,6 +74,15 @@ public class CardForReset : Card {
 					Reset ();
 				}
 			}
+		}
+		
+		/// <summary>
+		/// A dismissed alert ends the flow too: its handlers go, so a later alert's Yes can't reach them.
+		/// </summary>
+		void alertCancelled()
+		{
+			EtceteraAndroidManager.alertButtonClickedEvent -= alertButtonClicked;
+			EtceteraAndroidManager.alertCancelledEvent -= alertCancelled;
 		}
 		
 		public void Reset(){

@@ -68,8 +68,8 @@ public class RestAPIManager : MonoBehaviour {
                     }
                 }
                 else {
-                    if (responseData != null && BackupLoadFailedEvent != null) {
-                        BackupLoadFailedEvent(responseData["ErrorMsg"] as string);
+                    if (BackupLoadFailedEvent != null) {
+                        BackupLoadFailedEvent(responseData != null ? responseData["ErrorMsg"] as string : "Invalid Response (Server Error)");
                     }
                 }
             }

@@ -59,12 +59,14 @@ public class SaveLoadManager : MonoBehaviour {
 		{
 				Debug.Log("Save!");
 				EtceteraAndroidManager.alertButtonClickedEvent += OnSavePopup;
+				EtceteraAndroidManager.alertCancelledEvent += OnPopupCancelled;
 				EtceteraAndroid.showAlert("NorriMex", textLocalizationManager.SaveAsk(), textLocalizationManager.YesText(), textLocalizationManager.NoText());
 		}
 
 		private void OnSavePopup( string button )
 		{
 				EtceteraAndroidManager.alertButtonClickedEvent -= OnSavePopup;
+				EtceteraAndroidManager.alertCancelledEvent -= OnPopupCancelled;
 			if( button == textLocalizationManager.YesText() )
 			{
 					EtceteraAndroid.showProgressDialog("NorriMex", "Saving...");
@@ -73,7 +75,7 @@ public class SaveLoadManager : MonoBehaviour {
 					string savedData = SavedData;
 					Debug.Log(savedData);
 					if(savedData == String.Empty)
-						return;
+						OnSaveFailed("Error. Failed to save data");
 					else
 						saveLoadAPIManager.BackupSave(SystemInfo.deviceUniqueIdentifier, EncryptDecrypt(SystemInfo.deviceUniqueIdentifier)
 					, savedData);
@@ -100,12 +102,14 @@ public class SaveLoadManager : MonoBehaviour {
 		{
 				Debug.Log("Load");
 				EtceteraAndroidManager.alertButtonClickedEvent += OnLoadPopup;
+				EtceteraAndroidManager.alertCancelledEvent += OnPopupCancelled;
 				EtceteraAndroid.showAlert("NorriMex", textLocalizationManager.LoadAsk(), textLocalizationManager.YesText(), textLocalizationManager.NoText());
 		}
 
 		public void OnLoadPopup( string button )
 		{
 				EtceteraAndroidManager.alertButtonClickedEvent -= OnLoadPopup;
+				EtceteraAndroidManager.alertCancelledEvent -= OnPopupCancelled;
 			if( button == textLocalizationManager.YesText() )
 			{
 					EtceteraAndroid.showProgressDialog("NorriMex", "Loading...");
@@ -113,6 +117,14 @@ public class SaveLoadManager : MonoBehaviour {
 					saveLoadAPIManager.BackupLoadFailedEvent += OnLoadFailed;
 					saveLoadAPIManager.BackupLoad(SystemInfo.deviceUniqueIdentifier, EncryptDecrypt(SystemInfo.deviceUniqueIdentifier));
 			}
+		}
+
+		// A dismissed Save or Load alert takes its handlers away, so a later alert's Yes can't reach them.
+		private void OnPopupCancelled()
+		{
+				EtceteraAndroidManager.alertButtonClickedEvent -= OnSavePopup;
+				EtceteraAndroidManager.alertButtonClickedEvent -= OnLoadPopup;
+				EtceteraAndroidManager.alertCancelledEvent -= OnPopupCancelled;
 		}
 
 		private void OnLoadComplete(string data)

@@ -188,12 +188,14 @@ public class MenuJobsTests {
 	}
 
 	[Fact]
-	public void ResetIsKeptBackByANoOnEitherAlert() {
+	public void ResetIsKeptBackByANoOnEitherAlertOrADismissal() {
 		Slider slider = Play.Menu();
 		StatManager.Instance.PurchaseGold(150);
 		Play.SlideTo(slider, "17_Reset");
 		Play.Tap();
 		EtceteraAndroid.answer("No");
+		Play.Tap();
+		EtceteraAndroid.answer("back");
 		Play.Tap();
 		EtceteraAndroid.answer("Yes");
 		EtceteraAndroid.answer("No");

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -12,12 +13,26 @@ public class ServiceJobsTests {
 
 	// the stand-in server on a free port, where the Main scene built next will reach it
 	static GameServer Serve() {
+		int port = FreePort();
+		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
+		return GameServer.Start(port);
+	}
+
+	static int FreePort() {
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
-		return GameServer.Start(port);
+		return port;
+	}
+
+	// a server that answers every request with an empty body; its address
+	static string EmptyReplies(HttpListener listener) {
+		string url = "http://127.0.0.1:" + FreePort();
+		listener.Prefixes.Add(url + "/");
+		listener.Start();
+		Task.Run(async () => { while (listener.IsListening) (await listener.GetContextAsync()).Response.Close(); });
+		return url;
 	}
 
 	[Fact]
@@ -91,9 +106,19 @@ public class ServiceJobsTests {
 
 	[Fact]
 	public void BackupIsSavedToTheServerAndLoadedBack() {
-		using (GameServer server = Serve()) {
+		using (GameServer server = Serve())
+		using (HttpListener empty = new HttpListener()) {
 			Play.Menu();
+			RestAPIManager api = (RestAPIManager)UnityEngine.Object.FindObjectOfType(typeof(RestAPIManager));
+			string url = api.url;
+			api.url = EmptyReplies(empty);
 			Play.Press("Social Button", 1);
+			Play.Press("Load", 1);
+			EtceteraAndroid.answer("Yes");
+			Engine.Run(1);
+			bool emptyError = Play.Saw("[alert] NorriMex: Invalid Response (Server Error) [OK]") && Play.Saw("[progress] closed");
+			EtceteraAndroid.answer("OK");
+			api.url = url;
 			Play.Press("Load", 1);
 			EtceteraAndroid.answer("Yes");
 			Engine.Run(1);
@@ -105,11 +130,16 @@ public class ServiceJobsTests {
 			bool saved = Play.Saw("[alert] NorriMex: Game Saved! [OK]") && server.backups.ContainsKey(SystemInfo.deviceUniqueIdentifier);
 			EtceteraAndroid.answer("OK");
 			StatManager.Instance.PurchaseGold(300);
+			// a dismissed Save alert saves nothing on the next alert's Yes
+			Play.Press("Save", 1);
+			EtceteraAndroid.answer("back");
 			Play.Press("Load", 1);
 			EtceteraAndroid.answer("Yes");
 			Engine.Run(1);
 
+			Assert.True(emptyError);
 			Assert.True(error);
+			Assert.Single(Play.Lines.FindAll(l => l == "[progress] NorriMex: Saving..."));
 			Assert.True(saved);
 			Assert.Equal(2, Play.Lines.FindAll(l => l == "[scene] Main loaded").Count);
 			Assert.Equal(0, StatManager.Instance.golds);
@@ -121,6 +151,10 @@ public class ServiceJobsTests {
 		using (GameServer server = Serve()) {
 			server.award = 30;
 			Play.Start("Main");
+			Engine.Step();
+			// back before the first request is answered: one award, paid once
+			Engine.Pause(true);
+			Engine.Pause(false);
 			Engine.Run(1);
 			EtceteraAndroid.answer("OK");
 			EtceteraAndroid.answer("Don't use");
