@@ -179,6 +179,7 @@ public static class GameScenes {
 		Add<Camera>(gui, c => c.orthographicSize = 320);
 		Add<AudioSource>(Obj("BGM"));
 		Add<AudioSource>(Obj("Start Berserk"));
+		Add<AudioSource>(Obj("Stop Berserk"));
 		// the HUD, made before the GUIManager so that its gauges start first
 		tk2dSpriteCollectionData faces = Collection("Quest Faces", Enum.GetNames(typeof(FaceOfQuest)));
 		HUDImage hud = Add<HUDImage>(Obj("HUD Image", gui), h => {

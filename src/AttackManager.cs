@@ -63,8 +63,10 @@ public class AttackManager : MonoBehaviour {
 		}
 		ab.transform.rotation=Quaternion.Euler(new Vector3(30,0,0));
 		
-		// Invincibility is always given to the first character, whoever fired the attack.
-		StartCoroutine(characterManager.FirstCharacterBehaviour.AttackInvincible(ab.invincibleTimeWhenUsed));
+		// Invincibility is always given to the first character, whoever fired the attack, when there
+		// is one.
+		if (characterManager.FirstCharacterBehaviour != null)
+			StartCoroutine(characterManager.FirstCharacterBehaviour.AttackInvincible(ab.invincibleTimeWhenUsed));
 		// Speeds are set after the resurrection reset so the reset does not overwrite them.
 		ab.xSpeed = originalX;
 		ab.ySpeed = originalY;

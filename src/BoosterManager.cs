@@ -106,7 +106,7 @@ public class BoosterManager : MonoBehaviour {
 	}
 	
 	public bool ShouldTurnOnTeleportButton(){
-		return IsAffordable(TeleportPriceForThisLevel());
+		return IsAffordable(TeleportPriceForThisLevel()) && CanTeleport();
 	}
 	
 	public void PlayPurchaseEffect(int id){

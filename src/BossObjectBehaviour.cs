@@ -73,8 +73,7 @@ public class BossObjectBehaviour : EnemyObjectBehaviour
 					
 					StartCoroutine(ShowIdleAfter( 1f ));
 					StartCoroutine(ProcessToPoolAfter( 0.2f ));
-					// Set directly rather than through ProcessToPool, because ProcessToPool
-					// returns early once the flag is set and the sprite would never be hidden.
+					// Flagged now so later hits are ignored; ProcessToPoolAfter hides the sprite.
 					isInPool = true;
 				}
 				
@@ -135,7 +134,8 @@ public class BossObjectBehaviour : EnemyObjectBehaviour
 	{
 		yield return new WaitForSeconds(time);
 		
-		ProcessToPool();
+		// The flag is set at the hit, so ProcessToPool would return at once: only the sprite is left.
+		GetComponentInChildren<EasyMotion2D.SpriteRenderer>().visible = false;
 	}
 	
 	public override void ProcessToPool()

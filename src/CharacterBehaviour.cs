@@ -36,6 +36,7 @@ public class CharacterBehaviour : MonoBehaviour
 	public float speedOfAnimation = 1;
 	
 	public bool isDoubleJumpingAvail = true;
+	int jumpingStops = 0;
 	
 	private PhysicsManager physicsManager;
 	private TileManager tileManager;
@@ -235,7 +236,7 @@ public class CharacterBehaviour : MonoBehaviour
 		if(isDying)
 		{
 			// Dying heroes drift left at the tile scroll speed, so the body moves with the ground.
-			this.gameObject.transform.position -= new Vector3(tileManager.tileMovementSpeed * tileManager.TileMovementSpeedTimes * Time.deltaTime, 0f, -10f);
+			this.gameObject.transform.position -= new Vector3(tileManager.tileMovementSpeed * tileManager.TileMovementSpeedTimes * Time.deltaTime, 0f, 0f);
 		}
 		else if(!shouldFollow || previousCharacter.isStuckingInTheMiddleOfTiles)
 		{
@@ -546,20 +547,29 @@ public class CharacterBehaviour : MonoBehaviour
 	
 	public IEnumerator DoubleJumpAvailAfter(float time)
 	{
+		int stops = jumpingStops;
 		yield return new WaitForSeconds(time);
 		
-		isDoubleJumpingAvail = true;
+		if(stops == jumpingStops)
+			isDoubleJumpingAvail = true;
 	}
 	
 	public IEnumerator ProcessReservationJump(float time, bool isDoubleJump)
 	{
+		int stops = jumpingStops;
 		yield return new WaitForSeconds(time);
 		
-		ProcessJump(isDoubleJump);
+		if(stops == jumpingStops)
+			ProcessJump(isDoubleJump);
 	}
 	
+	/// <summary>
+	/// The jump coroutines are started from enumerators, a reservation on the hero ahead, so no stop
+	/// by name reaches them: a waiting one that sees jumpingStops changed does nothing.
+	/// </summary>
 	public void StopJumpingRelatedThings()
 	{
+		jumpingStops++;
 		StopCoroutine("DoubleJumpAvailAfter");
 		StopCoroutine("ProcessReservationJump");
 		

@@ -24,7 +24,7 @@ public class ColleagueObjectBehviour : ObjectBehaviour
 			// resurrection so pooled reuse works.
 			if (!addedCharacter)
 			{
-				characterManager.AddCharacter(CharacterType.Undecided, true);
+				characterManager.AddCharacter(characterType, true);
 				addedCharacter = true;
 			}
 			

@@ -305,7 +305,7 @@ public class GameManager : MonoBehaviour {
 
 	public void PlayBerserkStopSound () {
 		if (OptionManager.Instance.EffectSound) {
-			GameObject.Find("Start Berserk").audio.Play();
+			GameObject.Find("Stop Berserk").audio.Play();
 		}
 	}
 }

@@ -274,15 +274,15 @@ public class ObjectBehaviour : MonoBehaviour
 	
 	protected virtual void CheckCollisionWithAttack()
 	{
-		// Every attack in range plays its hit animation, even one already dying; only live attacks
-		// register a hit.
+		// Every attack in range plays its hit animation, even one already dying; only the first live
+		// attack registers a hit.
 		foreach (AttackBehaviour attackBehaviour in attackManager.attackList)
 		{
 			if ((transform.position - attackBehaviour.transform.position).magnitude < attackBehaviour.sizeFactor)
 			{
 				attackBehaviour.ShowHitAnimation();
 				
-				if (!attackBehaviour.isDying)
+				if (!attackBehaviour.isDying && !isCollided)
 				{
 	    		    isCollided = true;
 				    ProcessCollision(CollisionType.projectile, attackBehaviour);

@@ -83,11 +83,11 @@ public class PauseManager : MonoBehaviour {
 		isGamePaused = false;
 		Time.timeScale = 1f;
 		// The BGM option may have changed in the pause menu, so playback is synced to it here.
-		if (!GameObject.Find("BGM").audio.isPlaying && OptionManager.Instance.BGM) {
+		if (GameObject.Find("BGM") != null && !GameObject.Find("BGM").audio.isPlaying && OptionManager.Instance.BGM) {
     		GameObject.Find("BGM").audio.Play();
     	}
 
-    	if (GameObject.Find("BGM").audio.isPlaying && !OptionManager.Instance.BGM) {
+    	if (GameObject.Find("BGM") != null && GameObject.Find("BGM").audio.isPlaying && !OptionManager.Instance.BGM) {
     		GameObject.Find("BGM").audio.Stop();
     	}
 

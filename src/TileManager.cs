@@ -160,9 +160,9 @@ public class TileManager : MonoBehaviour {
 	private void SetTileSpeed()
 	{
 		this.tileMovementSpeed = 250f + 6f*Mathf.Clamp(Mathf.Sqrt(gameManager.meters),
-			0f, 50f) + 5f*(Mathf.Sqrt(Mathf.Clamp(gameManager.meters - 2500, 2500,
-			10000)) - 50f) + 3f*(Mathf.Sqrt(Mathf.Clamp(gameManager.meters -
-			10000, 10000, 100000)) - 100f);
+			0f, 50f) + 5f*(Mathf.Sqrt(Mathf.Clamp(gameManager.meters, 2500,
+			10000)) - 50f) + 3f*(Mathf.Sqrt(Mathf.Clamp(gameManager.meters,
+			10000, 100000)) - 100f);
 	}
 	
 	private bool shouldReset()
@@ -250,13 +250,15 @@ public class TileManager : MonoBehaviour {
 	public void ProcessBerserk(float time)
 	{
 		this.isBerserkerMode = true;
-		StartCoroutine(ProcessStopBerseker(time));
+		StopCoroutine("ProcessStopBerseker");
+		StartCoroutine("ProcessStopBerseker", time);
 	}
 
 	public void ProcessDash(float time)
 	{
 		this.isDashMode = true;
-		StartCoroutine(ProcessStopDash(time));
+		StopCoroutine("ProcessStopDash");
+		StartCoroutine("ProcessStopDash", time);
 	}
 	
 	IEnumerator ProcessStopBerseker(float time)

@@ -45,8 +45,8 @@ public class UISwipeDetectorEnhanced : MonoBehaviour
 		originalPosition = new Vector2(0, 0);
 		
 		// Release speed averages over the whole drag; if no Moved frame ran, accTouchTime is zero
-		// and this divides by zero.
-		onMovement(nonSwipeVariance, 0.3f, false, (float)(accTouchMovement.x / accTouchTime));
+		// and the speed is zero.
+		onMovement(nonSwipeVariance, 0.3f, false, accTouchTime > 0 ? (float)(accTouchMovement.x / accTouchTime) : 0f);
 	}
 	
 	public void processSwipe(Vector2 interval)

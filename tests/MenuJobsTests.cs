@@ -45,6 +45,12 @@ public class MenuJobsTests {
 	[Fact]
 	public void SwipeSelectsTheNextCardWithItsCaptionsAndIcon() {
 		Slider slider = Play.Menu();
+		float released = 1;
+		slider.uiSwipeDectector.onMovement += (offset, time, swiped, speed) => released = speed;
+		// a tap beside the card: no drag, so no release speed
+		Engine.Touch(new Vector2(300, 320));
+		Engine.Run(0.5f);
+		float tapSpeed = released;
 		Engine.Swipe(new Vector2(700, 320), new Vector2(450, 320), 1);
 		Engine.Run(2);
 
@@ -56,6 +62,7 @@ public class MenuJobsTests {
 		Assert.Equal("select_ruby", SpriteName("Upper Caption"));
 		Assert.Equal(1f, Alpha("Icon Unknown"));
 		Assert.Equal(0f, Alpha("Icon Stable"));
+		Assert.Equal(0f, tapSpeed);
 	}
 
 	[Fact]

@@ -93,6 +93,32 @@ public class RunJobsTests {
 		Engine.Step();
 		string shown = GameObject.Find("Golds").GetComponent<tk2dTextMesh>().text;
 		Assert.InRange(int.Parse(shown.Substring("Gold ".Length)), 1, Game.golds);
+
+		// the boss, hit below 90 % of the stage, flies off out of sight
+		BossObjectBehaviour boss = Game.objectManager.objectFactory.bossObjectInstance;
+		for (int i = 0; i < 900 && Game.objectManager.CurrentBossAttacked == 0; i++) {
+			Player(0.1f);
+		}
+		Engine.Run(0.5f);
+		Assert.Equal(1, Game.objectManager.CurrentBossAttacked);
+		Assert.False(boss.GetComponentInChildren<EasyMotion2D.SpriteRenderer>().visible);
+	}
+
+	[Fact]
+	public void ACompanionJoiningMidJumpCancelsTheLeadersWaitingDoubleJump() {
+		Play.Start("Main");
+		PlayerPrefs.SetInt("Character_Purchased: Archer", 1);
+		StartRun(true);
+		Tutorial();
+		CharacterBehaviour fighter = Game.characterManager.FirstCharacterBehaviour;
+		Touch(200);
+		Touch(200);
+		// as a companion pickup adds one
+		Game.characterManager.AddCharacter(CharacterType.Undecided, true);
+		Engine.Run(0.3f);
+
+		Assert.Equal(new[] { "Archer", "Fighter" }, Party());
+		Assert.False(fighter.isDoubleJumpingAvail);
 	}
 
 	[Fact]
@@ -253,6 +279,19 @@ public class RunJobsTests {
 
 		Assert.True(waited);
 		Assert.True(Game.objectManager.isLastPortalShown);
+	}
+
+	[Fact]
+	public void AHeroDyingWhileStuckBetweenTilesKeepsItsDepth() {
+		StartRun();
+		Tutorial();
+		CharacterBehaviour lead = Game.characterManager.FirstCharacterBehaviour;
+		lead.isStuckingInTheMiddleOfTiles = true;
+		Game.characterManager.RemoveCharacter(true);
+		Engine.Run(0.5f);
+
+		Assert.True(Game.isGameOver);
+		Assert.Equal(-10f, lead.transform.position.z);
 	}
 
 	[Fact]

@@ -12,9 +12,13 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Start(routine, null); }
 
-		public Coroutine StartCoroutine(string methodName)
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+
+		// as Unity: the named method, with the one value given or none
+		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			IEnumerator routine = Engine.Method(GetType(), methodName, 0).Invoke(this, null) as IEnumerator;
+			object[] args = value == null ? null : new[] { value };
+			IEnumerator routine = Engine.Method(GetType(), methodName, value == null ? 0 : 1).Invoke(this, args) as IEnumerator;
 			return Start(routine, methodName);
 		}
 
