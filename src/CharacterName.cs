@@ -104,9 +104,8 @@ public class CharacterName : MonoBehaviour
             captionSpriteName = "name_sharpshooter";
         }
 
-        // A null overrideCaption also differs from string.Empty, so this assignment runs for it
-        // too.
-        if( overrideCaption != string.Empty )
+        // A null overrideCaption, as on a component added at runtime, keeps the type's name too.
+        if( !string.IsNullOrEmpty(overrideCaption) )
         {
             captionSpriteName = overrideCaption;
         }

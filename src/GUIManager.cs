@@ -381,7 +381,7 @@ public class GUIManager : MonoBehaviour
 
         float xPositionOFSmallQuestText = 0;
         // Shifts the counter text left by how much the small texture is wider than 150 px.
-        if (smallQuest.renderer.material != null)
+        if (smallQuest.renderer.material != null && smallQuest.renderer.material.mainTexture != null)
             xPositionOFSmallQuestText
                 = 150 - smallQuest.renderer.material.mainTexture.width;
 
@@ -520,7 +520,7 @@ public class GUIManager : MonoBehaviour
             }
 
             // fromRight is -1 when the whole row is transparent.
-            rightEnd = texture.width - fromRight;
+            rightEnd = fromRight + 1;
         }
         catch
         {

@@ -151,8 +151,8 @@ public class GaugeSprite : MonoBehaviour {
     }
 
     /// <summary>
-    /// Takes whole percents. Values outside 0 to 100 are ignored, and a repeat of the last percent
-    /// skips the mesh rebuild.
+    /// Takes whole percents. Values outside 0 to 100 are ignored, and a percent the gauge already
+    /// shows skips the mesh rebuild.
     /// </summary>
     public void SetValueByPercent(int valuePercent)
     {
@@ -160,7 +160,7 @@ public class GaugeSprite : MonoBehaviour {
         {
             return;
         }
-        if (valuePercent != previousPercent)
+        if (valuePercent != previousPercent || currentValue != valuePercent / 100f)
         {
             float valueToSet = valuePercent / 100f;
             this.SetValue(valueToSet);

@@ -39,6 +39,8 @@ public class HUDImage : MonoBehaviour {
             {
                 HOTween.To(bigFace,1.0f,new TweenParms().Prop("color",new Color(1,1,1,0)).OnComplete(OnFinishBig));
             }
+            // A fade still running on this face from an earlier call would hide it again.
+            HOTween.Kill(smallFace);
             smallFace.color=new Color(1,1,1,1);
             smallFace.gameObject.active = true;
             // If the face is not in faceKeys, FindIndex returns -1 and the path lookup throws.
@@ -54,6 +56,7 @@ public class HUDImage : MonoBehaviour {
             {
                 HOTween.To(smallFace,1.0f,new TweenParms().Prop("color",new Color(1,1,1,0)).OnComplete(OnFinishSmall));
             }
+            HOTween.Kill(bigFace);
             bigFace.color = new Color(1, 1, 1, 1);
             bigFace.gameObject.active = true;
             // The id is looked up through smallFace's collection, so both faces must share one

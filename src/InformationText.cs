@@ -86,9 +86,9 @@ public class InformationText : MonoBehaviour {
         HOTween.To(text, 1.0f, new TweenParms().Prop("color", missionClearColor).Ease(EaseType.EaseOutQuad).Delay(1f).OnComplete(OnFadeComplete).OnUpdate(OnFadeUpdate));
 
 
-        // The bonus waits two seconds, the same length as the mission banner's tweens, so it shows
-        // after the banner has hidden.
-        ShowBonusMoney(2.0f,bonusMoney);
+        // The bonus waits a little longer than the mission banner's two seconds of tweens, so it
+        // shows after the banner has hidden.
+        ShowBonusMoney(2.1f,bonusMoney);
     }
 
     public void ShowBonusMoney(float after,int bonus)

@@ -97,7 +97,7 @@ public class MoveToMain : MonoBehaviour {
         // Sets the final alpha after the loop, since the last frame's ratio stops short of 1.
         foreach (GameObject tmp in logo)
         {
-            tmp.renderer.material.SetColor("_Color", new Color(0, 0, 0, 0));
+            tmp.renderer.material.SetColor("_Color", new Color(0, 0, 0, 1));
         }
         foreach (tk2dSprite tmp in tkSpriteList)
         {

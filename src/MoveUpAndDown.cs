@@ -103,6 +103,8 @@ public class MoveUpAndDown : MonoBehaviour {
 
             yield return 0;
         }
+        // The last step's ratio stops short of 1, so the panel is put on its destination.
+        this.transform.localPosition=new Vector3(this.transform.localPosition.x,destination,this.transform.localPosition.z);
         isMoving = false;
         this.isUp=isUp;
         this.isDown=!isUp;

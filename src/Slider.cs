@@ -461,7 +461,7 @@ public class Slider : MonoBehaviour {
 				cardList[i].gameObject.GetComponent<CharacterName>().text.color = new Color(cardList[i].gameObject.GetComponent<CharacterName>().text.color.r,
 					cardList[i].gameObject.GetComponent<CharacterName>().text.color.g, cardList[i].gameObject.GetComponent<CharacterName>().text.color.b, 1f);
 				
-				if(cardList[i].IsAvail){					
+				if(cardList[i].IsAvail && cardList[i].animationToShowMixer != null){					
 					cardList[i].animationToShowMixer.transform.GetComponent<EasyMotion2D.SpriteRenderer>().color = firstColor;
 				}
 			}
@@ -470,7 +470,7 @@ public class Slider : MonoBehaviour {
 				cardList[i].gameObject.GetComponent<CharacterName>().text.color = new Color(cardList[i].gameObject.GetComponent<CharacterName>().text.color.r,
 					cardList[i].gameObject.GetComponent<CharacterName>().text.color.g, cardList[i].gameObject.GetComponent<CharacterName>().text.color.b, 0f);
 				
-				if(cardList[i].IsAvail){
+				if(cardList[i].IsAvail && cardList[i].animationToShowMixer != null){
 					cardList[i].animationToShowMixer.transform.GetComponent<EasyMotion2D.SpriteRenderer>().color = secondColor;
 				}
 			}
@@ -479,7 +479,7 @@ public class Slider : MonoBehaviour {
 				cardList[i].gameObject.GetComponent<CharacterName>().text.color = new Color(cardList[i].gameObject.GetComponent<CharacterName>().text.color.r,
 					cardList[i].gameObject.GetComponent<CharacterName>().text.color.g, cardList[i].gameObject.GetComponent<CharacterName>().text.color.b, 0f);
 				
-				if(cardList[i].IsAvail){
+				if(cardList[i].IsAvail && cardList[i].animationToShowMixer != null){
 					cardList[i].animationToShowMixer.transform.GetComponent<EasyMotion2D.SpriteRenderer>().color = thirdColor;
 				}
 			}

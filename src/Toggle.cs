@@ -57,11 +57,16 @@ public class Toggle: MonoBehaviour {
 
 	}
 
+	/// <summary>
+	/// Shows the button of the current state; the prohibit flags hold back only a change of state.
+	/// </summary>
 	public void ApplyOnOff() {
 		if (isOn) {
-			JustButtonOn();
+			ButtonOnOff(onButton, true);
+			ButtonOnOff(offButton, false);
 		} else {
-			JustButtonOff();
+			ButtonOnOff(onButton, false);
+			ButtonOnOff(offButton, true);
 		}
 	}
 

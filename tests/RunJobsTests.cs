@@ -128,11 +128,14 @@ public class RunJobsTests {
 		Player(4);
 		Game.BerserkerCollected = 100;
 		Player(1.5f);
+		MoveUpAndDown offer = Game.characterManager.berserkerMenu;
+		float offerY = offer.transform.localPosition.y;
 		Play.Press("Berserk Button");
 		CharacterBehaviour fighter = Game.characterManager.FirstCharacterBehaviour;
 		bool berserk = fighter.IsBerserker && Game.tileManager.isBerserkerMode;
 		Player(5);
 
+		Assert.Equal(offer.upY, offerY);
 		Assert.True(berserk);
 		Assert.False(fighter.IsBerserker);
 		Assert.Equal(1, AchievementManager.Instance.goalCount.berserker);
