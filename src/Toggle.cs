@@ -61,13 +61,8 @@ public class Toggle: MonoBehaviour {
 	/// Shows the button of the current state; the prohibit flags hold back only a change of state.
 	/// </summary>
 	public void ApplyOnOff() {
-		if (isOn) {
-			ButtonOnOff(onButton, true);
-			ButtonOnOff(offButton, false);
-		} else {
-			ButtonOnOff(onButton, false);
-			ButtonOnOff(offButton, true);
-		}
+		ButtonOnOff(onButton, isOn);
+		ButtonOnOff(offButton, !isOn);
 	}
 
 	/// <summary>
