@@ -554,13 +554,13 @@ public class CharacterBehaviour : MonoBehaviour
 			isDoubleJumpingAvail = true;
 	}
 	
-	public IEnumerator ProcessReservationJump(float time, bool isDoubleJump)
+	public IEnumerator ProcessReservationJump(float time, bool isSingleJump)
 	{
 		int stops = jumpingStops;
 		yield return new WaitForSeconds(time);
 		
 		if(stops == jumpingStops)
-			ProcessJump(isDoubleJump);
+			ProcessJump(isSingleJump);
 	}
 	
 	/// <summary>

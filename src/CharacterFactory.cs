@@ -132,8 +132,6 @@ public class CharacterFactory : MonoBehaviour
 	{	
 		// Returns the first pooled match in list order, or null if none, which makes
 		// GenerateCharacter instantiate a new one.
-		CharacterBehaviour behaviour = characterList.Find(n=>n.isInPool && n.characterType == characterType);
-
-		return behaviour;
+		return characterList.Find(n=>n.isInPool && n.characterType == characterType);
 	}
 }

@@ -156,8 +156,7 @@ public class CharacterManager : MonoBehaviour
             // types the factory pre-generated.
             this.characterFactory.PreGenerateCharacters
                 ( list.Where( n => {
-                        bool temp = true;
-                        return this.characterAvail[ n ] == temp;
+                        return this.characterAvail[ n ] == true;
                     } ).ToList(), this.gameManager.firstCharacterType, this.gameManager.previousCharacterTypeList );
 
         }
@@ -174,8 +173,7 @@ public class CharacterManager : MonoBehaviour
             }
 
             if( characterTypeInput.Any( n => {
-                bool temp = true;
-                return this.characterAvail[ n ] == temp;
+                return this.characterAvail[ n ] == true;
             } ) )
             {
                 return true;
@@ -369,14 +367,14 @@ public class CharacterManager : MonoBehaviour
                 }
                 else
                 {
-                    CharacterType temp = this.GetRandomCharacterType();
-                    if( temp == CharacterType.Undecided )
+                    CharacterType randomType = this.GetRandomCharacterType();
+                    if( randomType == CharacterType.Undecided )
                     {
                         return;
                     }
                     else
                     {
-                        newCharacter = characterFactory.GenerateCharacter( temp );
+                        newCharacter = characterFactory.GenerateCharacter( randomType );
                     }
                 }
                 
@@ -550,7 +548,7 @@ public class CharacterManager : MonoBehaviour
                 // becomes 60); from stage 6 on it is emptied. The gauge is left alone while the
                 // rage menu is already offered.
                 if (GameManager.Instance.stage < 6)
-                    GameManager.Instance.BerserkerCollected = GameManager.Instance.BerserkerCollected * (float)3 / 4;
+                    GameManager.Instance.BerserkerCollected = GameManager.Instance.BerserkerCollected * 3 / 4;
                 else
                     GameManager.Instance.BerserkerCollected = 0;
             }
@@ -702,14 +700,14 @@ public class CharacterManager : MonoBehaviour
         /// </summary>
         private Vector3 GetOriginalPosition(int index)
         {
-            float floatIndex = this.interval * index;
+            float xOffset = this.interval * index;
             if (index > 0)
             {
-                return new Vector3(-40 - floatIndex, characterList[index].transform.position.y, -2);
+                return new Vector3(-40 - xOffset, characterList[index].transform.position.y, -2);
             }
             else
             {
-                return new Vector3(-40 - floatIndex, 300, -2);
+                return new Vector3(-40 - xOffset, 300, -2);
             }
         }
 

@@ -127,17 +127,17 @@ public class CharacterMercenary : MonoBehaviour
         /// </summary>
         private CharacterType AvailCharacter( List<CharacterType> list )
         {
-            List<bn<CharacterType>> temp = list.Select( n => {
-            return new bn<CharacterType>( n );
+            List<Box<CharacterType>> candidates = list.Select( n => {
+            return new Box<CharacterType>( n );
             } ).Where( n => {
                 return !this.characterManager.characterList.Exists( k => k.characterType == n.Value );
             }).OrderBy( n => { return UnityEngine.Random.value;} ).ToList();
 
 
-            if( temp.Count == 0 )
+            if( candidates.Count == 0 )
                 return CharacterType.Fighter;
 
-            return temp.First().Value;
+            return candidates.First().Value;
         }
 
     #endregion

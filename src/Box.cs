@@ -1,10 +1,10 @@
 /// <summary>
 /// Boxes a value so it can be carried through a LINQ chain as a reference.
 /// </summary>
-public class bn<T> {
+public class Box<T> {
 	private T value;
 
-	public bn(T value) {
+	public Box(T value) {
 		this.value = value;
 	}
 
