@@ -38,8 +38,8 @@ public class EffectSoundManager : MonoBehaviour {
 		StartCoroutine(PlayAfter(index, soundTime[index]));
 		soundTime[index] += soundDuration[index];
 	}
-	public void Play(SoundEffectType tmp) {
-		Play((int)tmp);
+	public void Play(SoundEffectType soundEffectType) {
+		Play((int)soundEffectType);
 	}
 
 	IEnumerator PlayAfter (int index, float time) {

@@ -108,10 +108,10 @@ public class GUIManager : MonoBehaviour
 
         // Each stage spans 1000 m; the gauge shows progress within it, e.g. 2350 m at stage 3
         // gives 0.35.
-        expGauge.SetValue((float)(gameManager.meters - ((gameManager.stage - 1) * 1000)) / 1000.0f);//1000mたったら進化
+        expGauge.SetValue((gameManager.meters - ((gameManager.stage - 1) * 1000)) / 1000.0f);//1000mたったら進化
         // Rage is on a 0 to 100 scale.
-        rageGaugeOn.SetValue((float)gameManager.BerserkerCollected / 100.0f);
-        rageGaugeOff.SetValue((float)gameManager.BerserkerCollected / 100.0f);
+        rageGaugeOn.SetValue(gameManager.BerserkerCollected / 100.0f);
+        rageGaugeOff.SetValue(gameManager.BerserkerCollected / 100.0f);
 
 
         UpdateSmallQuest();
@@ -288,8 +288,7 @@ public class GUIManager : MonoBehaviour
     //Texture
     private Texture2D LoadTexture(string path)
     {
-        Texture2D result = Resources.Load(path) as Texture2D;
-        return result;
+        return Resources.Load(path) as Texture2D;
     }
 
     public void SetQuestImage()

@@ -117,9 +117,9 @@ public class GameManager : MonoBehaviour {
 				if (tileManager != null && !tileManager.isTutorial) {
 					// Every 20 units of movement make one meter, and every 250 units give base
 					// experience.
-					float top = tileManager.tileMovementSpeed * tileManager.TileMovementSpeedTimes * Time.deltaTime;
-					movement += top;
-					UpdateEXP(top / 250f, false);
+					float movedThisFrame = tileManager.tileMovementSpeed * tileManager.TileMovementSpeedTimes * Time.deltaTime;
+					movement += movedThisFrame;
+					UpdateEXP(movedThisFrame / 250f, false);
 					UpdateBerserker();
 					meters = (int)movement / 20;	
 				}
@@ -247,7 +247,7 @@ public class GameManager : MonoBehaviour {
 	void UpdateEXP(float exp, bool isByKilling) {
 		if (isByKilling) {
 			// Kill experience grows with the square root of the stage and with the current combo.
-			experience += exp * Mathf.Sqrt((float)stage) * 5 * combos;
+			experience += exp * Mathf.Sqrt(stage) * 5 * combos;
 		} else {
 			// Stages 2 and 3 use their own divisors instead of the stage number.
 			if (stage == 2) {

@@ -79,12 +79,12 @@ public class GaugeSprite : MonoBehaviour {
     IEnumerator SetValueWithDurationCoroutine(float valueToSet,float duration,bool easeout)
     {
         float passed=0;
-        float originalValue=this.currentValue;
+        float startValue=this.currentValue;
         while(passed<duration)
         {
             if (easeout == false)
             {
-                SetValue(Mathf.Lerp(originalValue,valueToSet,passed/ duration));
+                SetValue(Mathf.Lerp(startValue,valueToSet,passed/ duration));
             }
             else
             {
@@ -162,8 +162,7 @@ public class GaugeSprite : MonoBehaviour {
         }
         if (valuePercent != previousPercent || currentValue != valuePercent / 100f)
         {
-            float valueToSet = valuePercent / 100f;
-            this.SetValue(valueToSet);
+            this.SetValue(valuePercent / 100f);
             previousPercent = valuePercent;
         }
     }

@@ -104,8 +104,7 @@ public class ObjectFactory : MonoBehaviour
         {
             target = ColleagueObject;
         }
-        var newShoot = (Transform)UnityEngine.Object.Instantiate(target);
-		GameObject newTmp = newShoot.gameObject;
+		GameObject newTmp = ((Transform)UnityEngine.Object.Instantiate(target)).gameObject;
 	   
 		if (type == ObjectType.boss)
         {
@@ -125,10 +124,10 @@ public class ObjectFactory : MonoBehaviour
 		
 		// A fresh object starts pooled, so it must be resurrected before use.
 		GameObject newTmp = GenerateGameObjectWithOutReuse(type);
-        ObjectBehaviour tmpR = newTmp.GetComponentInChildren<ObjectBehaviour>();
-        if (tmpR != null)
+        ObjectBehaviour objectBehaviour = newTmp.GetComponentInChildren<ObjectBehaviour>();
+        if (objectBehaviour != null)
         {
-        	tmpR.ProcessRessurection();	
+        	objectBehaviour.ProcessRessurection();	
         }
 	    return newTmp;
     }

@@ -10,10 +10,10 @@ public class PauseManager : MonoBehaviour {
 			if (instance == null) {
 				GameObject g = GameObject.Find ("PauseManager");
 				if (g != null) {
-					PauseManager a = g.GetComponent<PauseManager>();
-					if (a !=null)
+					PauseManager manager = g.GetComponent<PauseManager>();
+					if (manager !=null)
 					{
-						instance = a;	//instance overwritten(if in one Scene, a few managers exist.)
+						instance = manager;	//instance overwritten(if in one Scene, a few managers exist.)
 					}
 					else
 					{

@@ -51,8 +51,8 @@ public class StageLoadManager {
 		LoadStage(s);
 	}
 	
-	public void LoadStage(string index) {
-		Application.LoadLevelAdditive(index);
+	public void LoadStage(string stageName) {
+		Application.LoadLevelAdditive(stageName);
 	}
 	
 	void ResetBlackList() {

@@ -254,7 +254,7 @@ public class StatManager : MonoBehaviour
 		DaldebexPrefer.SetInt("golds", golds);
 		
 		// Score will be incremented.
-		DaldebexPrefer.SetScore((float)totalGolds);
+		DaldebexPrefer.SetScore(totalGolds);
 		
 		DaldebexPrefer.SetInt("bestDistance", bestDistance);
 		DaldebexPrefer.SetInt("bestKills", bestKills);

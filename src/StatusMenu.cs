@@ -49,15 +49,12 @@ public class StatusMenu : PressButtonReactMenu {
 		statManager.ReadFromDisk();
 		
 		if(bestDistance){
-			int best = statManager.bestDistance;
-			
-			bestDistance.text = GetKmText(best);
+			bestDistance.text = GetKmText(statManager.bestDistance);
 			bestDistance.Commit();
 		}
 		
 		if(totalDistance){
-			int total = statManager.totalDistance;
-			totalDistance.text = GetKmText(total);
+			totalDistance.text = GetKmText(statManager.totalDistance);
 			totalDistance.Commit();
 		}
 		
@@ -90,8 +87,7 @@ public class StatusMenu : PressButtonReactMenu {
 			
 			try{
 				// Numeric distances get m/km formatting; anything else is shown as stored.
-				int parsedValue = int.Parse(statManager.listDistance[i]);	
-				distance[i].text = GetKmText(parsedValue);
+				distance[i].text = GetKmText(int.Parse(statManager.listDistance[i]));
 			} catch(Exception){
 				distance[i].text = statManager.listDistance[i];
 			}

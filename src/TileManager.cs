@@ -191,16 +191,12 @@ public class TileManager : MonoBehaviour {
 	
 	public float ProcessPlatformHeight(int tileNumber)
 	{
-		float result = tileList[tileNumber].transform.position.y + tileList[tileNumber].transform.localScale.y / 2;
-	
-		return result;
+		return tileList[tileNumber].transform.position.y + tileList[tileNumber].transform.localScale.y / 2;
 	}
 	
 	public float ProcessPlatformYPosition(int tileNumber)
 	{
-		float result = tileList[tileNumber].transform.position.y;
-	
-		return result;
+		return tileList[tileNumber].transform.position.y;
 	}
 	
 	
@@ -286,39 +282,39 @@ public class TileManager : MonoBehaviour {
 	}
 	public void SetAllTilesForBerserk()
 	{
-		float result = characterManager.FirstCharacterBehaviour.platformHeightForRight;
+		float height = characterManager.FirstCharacterBehaviour.platformHeightForRight;
 		if (characterManager.FirstCharacterBehaviour.platformYForRight == tileResetter.bottom)
 		{
-			result = tileResetter.heightList[tileResetter.currentTile];
+			height = tileResetter.heightList[tileResetter.currentTile];
 		}
 		else
 		{
 			for(int j = 0; j < tileResetter.heightList.Count; j++)
 			{
-				if(tileResetter.heightList[j] == result)
+				if(tileResetter.heightList[j] == height)
 				{
 					tileResetter.currentTile = j;
 				}
 			}
 		}
-		foreach(GameObject w in tileList)
+		foreach(GameObject tileObject in tileList)
 		{
-			TileBehaviour g = w.GetComponent<TileBehaviour>();
+			TileBehaviour tile = tileObject.GetComponent<TileBehaviour>();
 			
-			tileResetter.SetTileHeight(g, result);
-			tileResetter.SetTileCenterMesh(g);
+			tileResetter.SetTileHeight(tile, height);
+			tileResetter.SetTileCenterMesh(tile);
 			
-			var q = g.transform.GetComponentInChildren<tk2dSprite>();
-			if(q.spriteId != g.indexOfTileImage)
+			var sprite = tile.transform.GetComponentInChildren<tk2dSprite>();
+			if(sprite.spriteId != tile.indexOfTileImage)
 			{
-				q.spriteId = g.indexOfTileImage;
+				sprite.spriteId = tile.indexOfTileImage;
 			}
 			
-			foreach(GameObject d in g.attachedObjects)
+			foreach(GameObject attachedObject in tile.attachedObjects)
 			{
-				var c = d.GetComponentInChildren<ObjectBehaviour>();
+				var objectBehaviour = attachedObject.GetComponentInChildren<ObjectBehaviour>();
 				
-				objectManager.SetObjectPositionRotationAndNotAdd(g, d, c.offset, c.isLower);
+				objectManager.SetObjectPositionRotationAndNotAdd(tile, attachedObject, objectBehaviour.offset, objectBehaviour.isLower);
 				
 			}
 		}
