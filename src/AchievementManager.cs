@@ -82,23 +82,23 @@ public class AchievementManager : MonoBehaviour
 		var text = textAsset.text;
 
 		var reader = new JsonFx.Json.JsonReader(text);
-		AchievementManangerInfo AchievementManangerInfo = reader.Deserialize<AchievementManangerInfo> ();
-		rewardsOfTier = AchievementManangerInfo.rewards;
-		ratioOfTierForRandomQuest = AchievementManangerInfo.ratioOfAppear;
-		normalQuests = new QuestItem[AchievementManangerInfo.normal_quest.Length];
-		randomQuests = new QuestItem[AchievementManangerInfo.random_quest.Length];
+		AchievementManangerInfo questInfo = reader.Deserialize<AchievementManangerInfo> ();
+		rewardsOfTier = questInfo.rewards;
+		ratioOfTierForRandomQuest = questInfo.ratioOfAppear;
+		normalQuests = new QuestItem[questInfo.normal_quest.Length];
+		randomQuests = new QuestItem[questInfo.random_quest.Length];
 
 		// Each QuestItem is its own GameObject parented under this manager, so it survives scene
 		// loads along with it.
 		GameObject container = new GameObject("Quests");
 		container.transform.parent = this.transform;
-		for ( int i = 0; i < AchievementManangerInfo.normal_quest.Length; i++ ) {
-			normalQuests[i] = QuestItem.Create(AchievementManangerInfo.normal_quest[i]);
+		for ( int i = 0; i < questInfo.normal_quest.Length; i++ ) {
+			normalQuests[i] = QuestItem.Create(questInfo.normal_quest[i]);
 			normalQuests[i].transform.parent = container.transform;
 		}
 		
-		for ( int i = 0; i < AchievementManangerInfo.random_quest.Length; i++ ) {
-			randomQuests[i] = QuestItem.Create(AchievementManangerInfo.random_quest[i]);
+		for ( int i = 0; i < questInfo.random_quest.Length; i++ ) {
+			randomQuests[i] = QuestItem.Create(questInfo.random_quest[i]);
 			randomQuests[i].transform.parent = container.transform;
 		}
 	}
@@ -267,15 +267,15 @@ public class AchievementManager : MonoBehaviour
 			}
 		}
 		//해당 티어의 미션들만 모아준다.
-		var generGameMissions = randomQuests.Where(q => q.tier == selectedTier);
+		var questsOfTier = randomQuests.Where(q => q.tier == selectedTier);
 		// A tier with weight but no quests draws again; this recurses forever if no weighted tier
 		// has any quest.
-		if( generGameMissions.Count() == 0 ) {
+		if( questsOfTier.Count() == 0 ) {
 			return GetRandomQuestByRatio();
 		}
-		var index = UnityEngine.Random.Range(0, generGameMissions.Count());
+		var index = UnityEngine.Random.Range(0, questsOfTier.Count());
 		
 		//포함된 미션 중 랜덤으로 던져준다.
-		return generGameMissions.ElementAt(index);
+		return questsOfTier.ElementAt(index);
 	}
 }

@@ -12,10 +12,10 @@ public class AutoPosition : MonoBehaviour
     {
         float ratio = (float)Screen.width / (float)Screen.height;
 
-        float xPosition = ratio / this.originalRatio;
+        float multiply = ratio / this.originalRatio;
 
         this.transform.position = new Vector3( 
-            this.transform.position.x * xPosition, 
+            this.transform.position.x * multiply, 
             this.transform.position.y, this.transform.position.z );
     }
 

@@ -51,7 +51,7 @@ public class GameCenterPlatform : SocialPlatformInterface
 	#region SocialPlatformInterface member function
 	public void OpenLeaderboard()
 	{
-		GameCenterBinding.showLeaderboardWithTimeScope((GameCenterLeaderboardTimeScope)GameCenterLeaderboardTimeScope.AllTime);
+		GameCenterBinding.showLeaderboardWithTimeScope(GameCenterLeaderboardTimeScope.AllTime);
 	}
 	
 	public void OpenAchievement()
@@ -156,8 +156,7 @@ public class GameCenterPlatform : SocialPlatformInterface
 		listOfCompleteQuest = new List<string>();
 	
 		//조건이 만족되여 완료는 되었으나 아직 리포트를 하지 않은 퀘스트를 완료된 상황으로 가정한다
-		AchievementManager unityAchievement = AchievementManager.Instance;
-		foreach(QuestItem quest in unityAchievement.completedQuests)
+		foreach(QuestItem quest in AchievementManager.Instance.completedQuests)
 		{
 			listOfCompleteQuest.Add(quest.achievementKey);
 		}

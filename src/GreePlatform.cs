@@ -267,8 +267,7 @@ public class GreePlatform : MonoBehaviour , SocialPlatformInterface
 		listOfCompleteQuest = new List<string>();
 	
 		//조건이 만족되여 완료는 되었으나 아직 리포트를 하지 않은 퀘스트를 완료된 상황으로 가정한다
-		AchievementManager unityAchievement = AchievementManager.Instance;
-		foreach(QuestItem quest in unityAchievement.completedQuests)
+		foreach(QuestItem quest in AchievementManager.Instance.completedQuests)
 		{
 			listOfCompleteQuest.Add(quest.achievementKey);
 		}

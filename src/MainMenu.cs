@@ -27,7 +27,7 @@ public class MainMenu : PressButtonReactMenu {
 	/// <summary>
 	/// Both start true so the hide calls in Start are not skipped by the early return.
 	/// </summary>
-	private bool isStatShowing = true;
+	private bool isSocialShowing = true;
 	private bool isOptionShowing = true;
 	
 	void Awake() {
@@ -54,7 +54,7 @@ public class MainMenu : PressButtonReactMenu {
 	
 	void ShowSocialButtons(bool shouldShow) {
 		// The flag only changes inside the loop, so an empty saveButtons list leaves it as it was.
-		if(isStatShowing == shouldShow) return;
+		if(isSocialShowing == shouldShow) return;
 		
 		if(shouldShow){
 			// Shows the device identifier so players can quote it.
@@ -81,7 +81,7 @@ public class MainMenu : PressButtonReactMenu {
 					button.ButtonOnOff(false);
 				}
 				
-				isStatShowing = false;
+				isSocialShowing = false;
 			}
 			else {
 				if(button == null){
@@ -90,7 +90,7 @@ public class MainMenu : PressButtonReactMenu {
 					button.ButtonOnOff(true);
 				}
 				
-				isStatShowing = true;
+				isSocialShowing = true;
 			}
 		}
 		
@@ -231,7 +231,7 @@ public class MainMenu : PressButtonReactMenu {
 	}
 	
 	public void GameCenterButton(){
-		if(!isStatShowing){
+		if(!isSocialShowing){
 			ShowSocialButtons(true);
 		} else{
 			ShowSocialButtons(false);

@@ -16,10 +16,10 @@ public class NorriMexSettings : MonoBehaviour
 				GameObject obj = GameObject.Find("NorriMexSettings");
 				if (obj != null)
 				{
-					NorriMexSettings a = obj.GetComponent<NorriMexSettings>();
-					if (a !=null)
+					NorriMexSettings settings = obj.GetComponent<NorriMexSettings>();
+					if (settings !=null)
 					{
-						instance = a;	//instance overwritten(if in one Scene, a few managers exist.)
+						instance = settings;	//instance overwritten(if in one Scene, a few managers exist.)
 					}
 					else
 					{

@@ -110,22 +110,22 @@ public class Toggle: MonoBehaviour {
 	/// active.
 	/// </summary>
 	void ButtonOnOff(Transform button, bool on) {
-		float tmp;
-		tk2dButtonIgnoreAnimationWhenPause button1 = button.GetComponentInChildren<tk2dButtonIgnoreAnimationWhenPause>();
+		float alpha;
+		tk2dButtonIgnoreAnimationWhenPause buttonComponent = button.GetComponentInChildren<tk2dButtonIgnoreAnimationWhenPause>();
 		if (on) {
-			tmp = 1;
-			if (button1 != null) {
-				button1.shouldReact = true;
+			alpha = 1;
+			if (buttonComponent != null) {
+				buttonComponent.shouldReact = true;
 			}
 		} else {
-			tmp = 0f;
-			if (button1 != null) {
-				button1.shouldReact = false;
+			alpha = 0f;
+			if (buttonComponent != null) {
+				buttonComponent.shouldReact = false;
 			}
 		}
 
 		Color c = button.gameObject.GetComponent<tk2dSprite>().color;
 		
-		button.gameObject.GetComponent<tk2dSprite>().color = new Color(c.r,c.g,c.b,tmp);
+		button.gameObject.GetComponent<tk2dSprite>().color = new Color(c.r,c.g,c.b,alpha);
 	}
 }

@@ -72,8 +72,7 @@ public class UISwipeDetectorEnhanced : MonoBehaviour
 	void lookAtTouch(Touch touch)
 	{
 		Vector2 newTouchPos = new Vector2(touch.position.x, Screen.height - touch.position.y);
-		// Despite its name, this is true only for Ended or Canceled touches.
-		bool wasInsideFrame = (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled);
+		bool touchEnded = (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled);
 		
 		if (touch.phase == TouchPhase.Began)
 		{
@@ -89,7 +88,7 @@ public class UISwipeDetectorEnhanced : MonoBehaviour
 			if (touch.fingerId == trackingNumber)
 				onTouchMoved(touch, newTouchPos);
 		}
-		else if (wasInsideFrame)
+		else if (touchEnded)
 		{
 			{
 				// End is reported for any finger, tracked or not.

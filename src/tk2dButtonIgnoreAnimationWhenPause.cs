@@ -23,10 +23,10 @@ public class tk2dButtonIgnoreAnimationWhenPause : tk2dButton
 		base.Start();
 		
 		//resize the clicked area
-		BoxCollider collider1 = this.collider as BoxCollider;
+		BoxCollider boxCollider = this.collider as BoxCollider;
 		// This requires a BoxCollider, since any other collider type makes the cast null. Extents
 		// scale per axis, so a multiplier of (2,1,1) doubles the clickable width.
-		collider1.extents = new Vector3(collider1.extents.x * buttonAreaMultiplier.x, collider1.extents.y * buttonAreaMultiplier.y, collider1.extents.z * buttonAreaMultiplier.z);
+		boxCollider.extents = new Vector3(boxCollider.extents.x * buttonAreaMultiplier.x, boxCollider.extents.y * buttonAreaMultiplier.y, boxCollider.extents.z * buttonAreaMultiplier.z);
 		
 	}
 
@@ -176,17 +176,17 @@ public class tk2dButtonIgnoreAnimationWhenPause : tk2dButton
 	}
 	public void ButtonOnOff (bool on)
 	{
-		float s;
+		float alpha;
 		if (on) {
-			s = 1.0f;
+			alpha = 1.0f;
 			shouldReact = true;
 		}
 		else {
-			s = 0.0f;
+			alpha = 0.0f;
 			shouldReact = false;
 		}
 		// Off hides the sprite through zero alpha. On always sets alpha to 1, whatever the
 		// previous alpha was.
-		sprite.color = new Color (sprite.color.r, sprite.color.g, sprite.color.b, s);
+		sprite.color = new Color (sprite.color.r, sprite.color.g, sprite.color.b, alpha);
 	}
 }
